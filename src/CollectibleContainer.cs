@@ -73,9 +73,8 @@ public class CollectibleContainer : Singleton<CollectibleContainer>
                 collectible.gameObject.SetActive(true);
                 collectible.isCollected = collectible.isCollectedAfterCheckpoint = false;
                 Managers.LevelManager.coinsCollected--;
-                // The HUD is reduced by 1 for every restored pickup, even a super coin that added
-                // 10 when collected.
-                GameHudView.Instance.UpdateText(-1);
+                // Takes back what CollectibleEarned added to the HUD: 1 for a coin, 10 for a super coin.
+                GameHudView.Instance.UpdateText(collectible.collectibleType == Collectible.CollectibleType.Coin ? -1 : collectible.collectibleType == Collectible.CollectibleType.SuperCoin ? -10 : 0);
                 // Re-arms the grab sound so the restored pickup plays it again when recollected.
                 collectibles[i]._PlaySoundOnce = false;
             }

@@ -480,7 +480,7 @@ namespace Managers
         /// </summary>
         private void ChangeGravity()
         {
-            if (Player.Instance.PlayerGravityModeRef.CurrentGravity == PlayerGravityMode.GravityState.AntiGravity)
+            if (Player.Instance.PlayerGravityModeRef.CurrentGravity == PlayerGravityMode.GravityState.Inverse)
             {
                 Player.Instance.PlayerGravityModeRef.GravityStateChanger();
             }

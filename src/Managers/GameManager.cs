@@ -68,6 +68,7 @@ namespace Managers
 
         private void ON_Win()
         {
+            ViewManager.Show(_WinScreen, true);
             if (isLevelOne)
             {
                 StartCoroutine(TransitionVignette(1f, 0f, 1f, 0f));

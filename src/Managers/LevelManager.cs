@@ -39,9 +39,10 @@ namespace Managers
             // Each call adds another pair of listeners, so loading levels several times saves the
             // records several times per event.
             EventManager.Instance.AddListener(EventType.OnCheckpointReached, () => OnCheckpointReached());
-            // OnWin triggers a full record save, the same as a checkpoint; the OnWin method below
-            // is not the handler here.
+            // OnWin triggers a full record save, the same as a checkpoint, then OnWin clears the
+            // saved checkpoint.
             EventManager.Instance.AddListener(EventType.OnWin, () => OnCheckpointReached());
+            EventManager.Instance.AddListener(EventType.OnWin, () => OnWin());
             // Collectibles and checkpoint come from saved data, so they must be read after
             // _LevelIndex is set above.
             collectibles = UserManager.GetLevelCollectibles(_LevelIndex);

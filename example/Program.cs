@@ -1,0 +1,446 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+using TMPro;
+
+/// <summary>
+/// Console host: loads a scene, then plays it from one command a line on standard input and prints
+/// what each command changed. Standard output is the host's; the engine log goes to standard error.
+/// Commands that act as a player's gesture (press, click) run one frame; the others only set state
+/// (hold, release, type, touch, untouch) or show it (state, print) and let `frames` run it.
+/// </summary>
+public static class Program
+{
+    private const string USAGE = "commands: frames N | press KEY | hold KEY | release KEY | click NAME | type NAME TEXT | touch X Y | untouch | state | print NAME | events NAME... | generate | quit";
+    private const string JUMP_BUTTON = "JumpButton";
+
+    /// <summary>
+    /// A command error shown to the player (a missing object, a bad argument), not a game failure.
+    /// </summary>
+    private sealed class HostError : Exception
+    {
+        public HostError(string pMessage) : base(pMessage) { }
+    }
+
+    /// <summary>
+    /// What the change report compares for one scene object.
+    /// </summary>
+    private sealed class Snap
+    {
+        public string name;
+        public GameObject parent;
+        public bool active;
+        public string text;
+        public bool noise;
+    }
+
+    public static void Main(string[] pArgs)
+    {
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        Scenes.Register();
+        Engine.LoadSceneNow(pArgs.Length > 0 ? pArgs[0] : Global.SCENE_TITLECARD);
+        // The scene's first frame runs its Starts (ViewManager wires and hides the views), as
+        // Unity does before the player can touch anything.
+        Engine.Step(1);
+        Console.WriteLine("scene: " + SceneManager.GetActiveScene().name);
+        Console.WriteLine("view: " + CurrentViews());
+
+        string lLine;
+
+        while ((lLine = Console.ReadLine()) != null)
+        {
+            string[] lWords = lLine.Split(' ', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+
+            if (lWords.Length == 0 || lWords[0].StartsWith("#"))
+            {
+                continue;
+            }
+
+            if (lWords[0] == "quit")
+            {
+                break;
+            }
+
+            Dictionary<GameObject, Snap> lBefore = Snapshot();
+            string lScene = SceneManager.GetActiveScene().name;
+            ViewManager lManager = FindComponent<ViewManager>();
+
+            try
+            {
+                Run(lWords, lLine);
+            }
+            catch (HostError lError)
+            {
+                Console.WriteLine("error: " + lError.Message);
+            }
+            catch (Exception lError)
+            {
+                Console.WriteLine("error: " + lError.GetType().Name + ": " + lError.Message);
+                Console.Error.WriteLine(lError);
+            }
+
+            PrintChanges(lBefore, lScene, lManager);
+        }
+    }
+
+    #region Commands
+
+    private static void Run(string[] pWords, string pLine)
+    {
+        switch (pWords[0])
+        {
+            case "frames":
+                Engine.Step(Int(pWords, 1));
+                break;
+            case "press":
+                // A key press is a tap: down and held for one frame, then released.
+                KeyCode lKey = Key(pWords);
+                Input.Press(lKey);
+                Engine.Step(1);
+                Input.Release(lKey);
+                break;
+            case "hold":
+                Input.Hold(Key(pWords));
+                break;
+            case "release":
+                Input.Release(Key(pWords));
+                break;
+            case "click":
+                Click(Find(Arg(pWords, 1)));
+                break;
+            case "type":
+                TMP_InputField lField = Find(Arg(pWords, 1)).GetComponent<TMP_InputField>();
+
+                if (lField == null)
+                {
+                    throw new HostError(pWords[1] + " has no input field");
+                }
+
+                string[] lParts = pLine.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+                lField.text = lParts.Length > 2 ? lParts[2] : "";
+                break;
+            case "touch":
+                // The joystick's EventTrigger would send its pointer down when the finger lands.
+                Input.SetTouches(new Touch { position = new Vector2(Int(pWords, 1), Int(pWords, 2)) });
+                FindComponent<JoystickController>()?.OnPointerDown();
+                break;
+            case "untouch":
+                Input.SetTouches();
+                FindComponent<JoystickController>()?.OnPointerUp();
+                break;
+            case "state":
+                PrintState();
+                break;
+            case "print":
+                PrintObject(Find(Arg(pWords, 1)));
+                break;
+            case "events":
+                // Unity resolves the tool's relative paths against the project folder.
+                Directory.CreateDirectory(Path.GetDirectoryName(EConfigLoader.TOOL_JSON_PATH));
+                ScriptableObject.CreateInstance<EConfigLoader>().SaveEvents(pWords.Skip(1).ToList());
+                break;
+            case "generate":
+                ScriptableObject.CreateInstance<BuildOrEditorScript>().GenerateEnum();
+                break;
+            default:
+                Console.WriteLine(USAGE);
+                break;
+        }
+    }
+
+    /// <summary>
+    /// A tap on a shown button: its onClick, then one frame. The Android jump button has an
+    /// EventTrigger instead, which calls the handler's press then release.
+    /// </summary>
+    private static void Click(GameObject pObject)
+    {
+        if (!pObject.activeInHierarchy)
+        {
+            throw new HostError(pObject.name + " is hidden");
+        }
+
+        if (pObject.name == JUMP_BUTTON && AndroidButtonsHandler.currentAndroidHandler != null)
+        {
+            AndroidButtonsHandler.currentAndroidHandler.OnJumpButtonPressed();
+            Engine.Step(1);
+            AndroidButtonsHandler.currentAndroidHandler.OnJumpButtonUp();
+            return;
+        }
+
+        Button lButton = pObject.GetComponent<Button>();
+
+        if (lButton == null)
+        {
+            throw new HostError(pObject.name + " has no Button");
+        }
+
+        lButton.onClick.Invoke();
+        Engine.Step(1);
+    }
+
+    private static string Arg(string[] pWords, int pIndex)
+    {
+        if (pWords.Length <= pIndex)
+        {
+            throw new HostError(USAGE);
+        }
+
+        return pWords[pIndex];
+    }
+
+    private static int Int(string[] pWords, int pIndex)
+    {
+        if (!int.TryParse(Arg(pWords, pIndex), out int lValue))
+        {
+            throw new HostError("not a number: " + pWords[pIndex]);
+        }
+
+        return lValue;
+    }
+
+    private static KeyCode Key(string[] pWords)
+    {
+        if (!Enum.TryParse(Arg(pWords, 1), true, out KeyCode lKey))
+        {
+            throw new HostError("unknown key: " + pWords[1]);
+        }
+
+        return lKey;
+    }
+
+    #endregion
+
+    #region Scene
+
+    /// <summary>
+    /// The scene object of that name, a shown one first.
+    /// </summary>
+    private static GameObject Find(string pName)
+    {
+        List<GameObject> lFound = Engine.SceneObjects.Where(pObject => pObject.name == pName).ToList();
+
+        if (lFound.Count == 0)
+        {
+            throw new HostError("no object named " + pName);
+        }
+
+        return lFound.FirstOrDefault(pObject => pObject.activeInHierarchy) ?? lFound[0];
+    }
+
+    private static T FindComponent<T>() where T : Component
+    {
+        foreach (GameObject lObject in Engine.SceneObjects)
+        {
+            T lComponent = lObject.GetComponent<T>();
+
+            if (lComponent != null)
+            {
+                return lComponent;
+            }
+        }
+
+        return null;
+    }
+
+    private static string CurrentViews()
+    {
+        List<string> lViews = Engine.SceneObjects.Where(pObject => pObject.activeInHierarchy && pObject.GetComponent<View>() != null).Select(pObject => pObject.name).ToList();
+        return lViews.Count > 0 ? string.Join(", ", lViews) : "none";
+    }
+
+    /// <summary>
+    /// The text an object shows: legacy Text, TextMeshPro text or input field, else null.
+    /// </summary>
+    private static string TextOf(GameObject pObject)
+    {
+        Text lText = pObject.GetComponent<Text>();
+        TMP_Text lTmp = pObject.GetComponent<TMP_Text>();
+        TMP_InputField lField = pObject.GetComponent<TMP_InputField>();
+
+        if (lText != null)
+        {
+            return lText.text ?? "";
+        }
+
+        if (lTmp != null)
+        {
+            return lTmp.text ?? "";
+        }
+
+        return lField != null ? lField.text ?? "" : null;
+    }
+
+    /// <summary>
+    /// The text of the first Text field a component holds (the HUD's coins, the timer's text).
+    /// </summary>
+    private static string FieldText(Component pOwner)
+    {
+        if (pOwner == null)
+        {
+            return "none";
+        }
+
+        FieldInfo lField = pOwner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(pField => pField.FieldType == typeof(Text));
+        Text lText = lField?.GetValue(pOwner) as Text;
+        return lText != null ? lText.text : "none";
+    }
+
+    private static string Fmt(object pValue)
+    {
+        if (pValue is Vector3 lVector)
+        {
+            return $"({lVector.x:0.##}, {lVector.y:0.##}, {lVector.z:0.##})";
+        }
+
+        return pValue is float lFloat ? lFloat.ToString("0.##") : pValue?.ToString() ?? "none";
+    }
+
+    #endregion
+
+    #region Output
+
+    private static void PrintState()
+    {
+        Player lPlayer = Player.Instance;
+        bool lHasPlayer = lPlayer != null;
+
+        Console.WriteLine("scene: " + SceneManager.GetActiveScene().name);
+        Console.WriteLine("view: " + CurrentViews());
+        Console.WriteLine("player: " + (lHasPlayer ? Fmt(lPlayer.transform.position) : "none"));
+        Console.WriteLine("mode: " + (lHasPlayer && lPlayer.DoAction != null ? lPlayer.DoAction.Method.Name : "none"));
+        Console.WriteLine("gravity: " + (lHasPlayer && lPlayer.PlayerGravityModeRef != null ? lPlayer.PlayerGravityModeRef.CurrentGravity.ToString() : "none"));
+        Console.WriteLine("animation: " + (PlayerAnimator.currentState ?? "none"));
+        Console.WriteLine("jumps: " + (lHasPlayer ? lPlayer.jumpCount.ToString() : "none"));
+        Console.WriteLine("coins: " + FieldText(GameHudView.Instance));
+        Console.WriteLine("timer: " + FieldText(Timer.Instance));
+        Console.WriteLine("timescale: " + Fmt(Time.timeScale));
+        Console.WriteLine("vignette: " + (Vignette.Instance != null ? Fmt(Vignette.Instance.radius) : "none"));
+        Console.WriteLine("zoom: " + (Camera.main != null ? Fmt(Camera.main.orthographicSize) : "none"));
+
+        foreach (UserData lUser in LeaderboardUtils.GetLeaderboard(-1))
+        {
+            Console.WriteLine($"user {lUser.username}: total {lUser.totalScore}");
+
+            for (int i = 0; i < lUser.levelStats.Count; i++)
+            {
+                LevelStats lStats = lUser.levelStats[i];
+                Console.WriteLine($"  level {i}: score {lStats.score}, time {Fmt(lStats.time)}, coins {lStats.coins}, checkpoint {Fmt(lStats.checkpoint)}");
+            }
+        }
+    }
+
+    private static void PrintObject(GameObject pObject)
+    {
+        string lText = TextOf(pObject);
+        string lActive = pObject.activeSelf && !pObject.activeInHierarchy ? "True (parent hidden)" : pObject.activeSelf.ToString();
+        Console.WriteLine($"{pObject.name}: position {Fmt(pObject.transform.position)}, active {lActive}" + (lText != null ? $", text \"{lText}\"" : ""));
+    }
+
+    /// <summary>
+    /// Particle effects (and what they hold) are left out of the change report.
+    /// </summary>
+    private static bool IsNoise(GameObject pObject)
+    {
+        for (Transform lTransform = pObject.transform; lTransform != null; lTransform = lTransform.parent)
+        {
+            if (lTransform.GetComponent<ParticleSystem>() != null)
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    private static Dictionary<GameObject, Snap> Snapshot()
+    {
+        Dictionary<GameObject, Snap> lSnaps = new Dictionary<GameObject, Snap>();
+
+        foreach (GameObject lObject in Engine.SceneObjects)
+        {
+            Transform lParent = lObject.transform.parent;
+            lSnaps[lObject] = new Snap { name = lObject.name, parent = lParent != null ? lParent.gameObject : null, active = lObject.activeSelf, text = TextOf(lObject), noise = IsNoise(lObject) };
+        }
+
+        return lSnaps;
+    }
+
+    /// <summary>
+    /// Prints a new scene, or else the objects shown, hidden, retexted, created and destroyed since
+    /// the snapshot (only the top object of a created or destroyed hierarchy, repeats counted).
+    /// </summary>
+    private static void PrintChanges(Dictionary<GameObject, Snap> pBefore, string pScene, ViewManager pManager)
+    {
+        ViewManager lManager = FindComponent<ViewManager>();
+
+        if (SceneManager.GetActiveScene().name != pScene || !ReferenceEquals(lManager, pManager))
+        {
+            Console.WriteLine("scene: " + SceneManager.GetActiveScene().name);
+            Console.WriteLine("view: " + CurrentViews());
+            return;
+        }
+
+        List<string> lCreated = new List<string>();
+        List<string> lDestroyed = new List<string>();
+        HashSet<GameObject> lAlive = new HashSet<GameObject>(Engine.SceneObjects.Where(pObject => pObject != null));
+
+        foreach (GameObject lObject in lAlive)
+        {
+            string lText = TextOf(lObject);
+
+            if (!pBefore.TryGetValue(lObject, out Snap lSnap))
+            {
+                Transform lParent = lObject.transform.parent;
+
+                if (!IsNoise(lObject) && (lParent == null || pBefore.ContainsKey(lParent.gameObject)))
+                {
+                    lCreated.Add(lObject.name);
+                }
+            }
+            else if (!lSnap.noise)
+            {
+                if (lSnap.active != lObject.activeSelf)
+                {
+                    Console.WriteLine((lObject.activeSelf ? "shown: " : "hidden: ") + lObject.name);
+                }
+
+                if (lText != lSnap.text)
+                {
+                    Console.WriteLine($"text {lObject.name}: {Line(lSnap.text)} -> {Line(lText)}");
+                }
+            }
+        }
+
+        foreach (KeyValuePair<GameObject, Snap> lPair in pBefore)
+        {
+            if (!lAlive.Contains(lPair.Key) && !lPair.Value.noise && (lPair.Value.parent is null || lAlive.Contains(lPair.Value.parent)))
+            {
+                lDestroyed.Add(lPair.Value.name);
+            }
+        }
+
+        PrintCounted("created: ", lCreated);
+        PrintCounted("destroyed: ", lDestroyed);
+    }
+
+    private static void PrintCounted(string pPrefix, List<string> pNames)
+    {
+        foreach (IGrouping<string, string> lGroup in pNames.GroupBy(pName => pName))
+        {
+            Console.WriteLine(pPrefix + lGroup.Key + (lGroup.Count() > 1 ? " x" + lGroup.Count() : ""));
+        }
+    }
+
+    private static string Line(string pText)
+    {
+        return pText == null ? "(none)" : pText.Replace("\n", "\\n");
+    }
+
+    #endregion
+}
