@@ -14,11 +14,17 @@ using TMPro;
 /// what each command changed. Standard output is the host's; the engine log goes to standard error.
 /// Commands that act as a player's gesture (press, click) run one frame; the others only set state
 /// (hold, release, type, touch, untouch) or show it (state, print) and let `frames` run it.
+/// Blank lines and lines starting with # are skipped.
 /// </summary>
 public static class Program
 {
     private const string USAGE = "commands: frames N | press KEY | hold KEY | release KEY | click NAME | type NAME TEXT | touch X Y | untouch | state | print NAME | events NAME... | generate | quit";
     private const string JUMP_BUTTON = "JumpButton";
+
+    /// <summary>
+    /// The frame count when a command loaded a scene, until a later frame has run its Starts; else -1.
+    /// </summary>
+    private static int s_SceneFrame = -1;
 
     /// <summary>
     /// A command error shown to the player (a missing object, a bad argument), not a game failure.
@@ -62,6 +68,12 @@ public static class Program
                 continue;
             }
 
+            if (Console.IsInputRedirected)
+            {
+                // A scripted run shows each command above what it changed.
+                Console.WriteLine("> " + lLine.Trim());
+            }
+
             if (lWords[0] == "quit")
             {
                 break;
@@ -91,12 +103,12 @@ public static class Program
 
     #region Commands
 
-    private static void Run(string[] pWords, string pLine)
+    public static void Run(string[] pWords, string pLine)
     {
         switch (pWords[0])
         {
             case "frames":
-                Engine.Step(Int(pWords, 1));
+                Engine.Step((int)Number(pWords, 1));
                 break;
             case "press":
                 // A key press is a tap: down and held for one frame, then released.
@@ -127,7 +139,7 @@ public static class Program
                 break;
             case "touch":
                 // The joystick's EventTrigger would send its pointer down when the finger lands.
-                Input.SetTouches(new Touch { position = new Vector2(Int(pWords, 1), Int(pWords, 2)) });
+                Input.SetTouches(new Touch { position = new Vector2(Number(pWords, 1), Number(pWords, 2)) });
                 FindComponent<JoystickController>()?.OnPointerDown();
                 break;
             case "untouch":
@@ -144,9 +156,13 @@ public static class Program
                 // Unity resolves the tool's relative paths against the project folder.
                 Directory.CreateDirectory(Path.GetDirectoryName(EConfigLoader.TOOL_JSON_PATH));
                 ScriptableObject.CreateInstance<EConfigLoader>().SaveEvents(pWords.Skip(1).ToList());
+                Console.WriteLine($"written: {EConfigLoader.TOOL_JSON_PATH} ({pWords.Length - 1} events)");
                 break;
             case "generate":
+                DateTime lBefore = File.GetLastWriteTimeUtc(BuildOrEditorScript.TOOL_OUTPUT_PATH);
                 ScriptableObject.CreateInstance<BuildOrEditorScript>().GenerateEnum();
+                bool lWritten = File.GetLastWriteTimeUtc(BuildOrEditorScript.TOOL_OUTPUT_PATH) != lBefore;
+                Console.WriteLine(lWritten ? "written: " + BuildOrEditorScript.TOOL_OUTPUT_PATH : "nothing written: no events");
                 break;
             default:
                 Console.WriteLine(USAGE);
@@ -194,9 +210,9 @@ public static class Program
         return pWords[pIndex];
     }
 
-    private static int Int(string[] pWords, int pIndex)
+    private static float Number(string[] pWords, int pIndex)
     {
-        if (!int.TryParse(Arg(pWords, pIndex), out int lValue))
+        if (!float.TryParse(Arg(pWords, pIndex), out float lValue))
         {
             throw new HostError("not a number: " + pWords[pIndex]);
         }
@@ -233,13 +249,16 @@ public static class Program
         return lFound.FirstOrDefault(pObject => pObject.activeInHierarchy) ?? lFound[0];
     }
 
+    /// <summary>
+    /// The first shown object's component of type T, else null.
+    /// </summary>
     private static T FindComponent<T>() where T : Component
     {
         foreach (GameObject lObject in Engine.SceneObjects)
         {
             T lComponent = lObject.GetComponent<T>();
 
-            if (lComponent != null)
+            if (lComponent != null && lObject.activeInHierarchy)
             {
                 return lComponent;
             }
@@ -262,18 +281,8 @@ public static class Program
         Text lText = pObject.GetComponent<Text>();
         TMP_Text lTmp = pObject.GetComponent<TMP_Text>();
         TMP_InputField lField = pObject.GetComponent<TMP_InputField>();
-
-        if (lText != null)
-        {
-            return lText.text ?? "";
-        }
-
-        if (lTmp != null)
-        {
-            return lTmp.text ?? "";
-        }
-
-        return lField != null ? lField.text ?? "" : null;
+        string lValue = lText != null ? lText.text : lTmp != null ? lTmp.text : lField != null ? lField.text : null;
+        return lValue == null && (lText != null || lTmp != null || lField != null) ? "" : lValue;
     }
 
     /// <summary>
@@ -322,6 +331,8 @@ public static class Program
         Console.WriteLine("timescale: " + Fmt(Time.timeScale));
         Console.WriteLine("vignette: " + (Vignette.Instance != null ? Fmt(Vignette.Instance.radius) : "none"));
         Console.WriteLine("zoom: " + (Camera.main != null ? Fmt(Camera.main.orthographicSize) : "none"));
+        Console.WriteLine("language: " + LocalizationManager.currentLanguage);
+        Console.WriteLine("connected: " + UserManager.IsUserConnected());
 
         foreach (UserData lUser in LeaderboardUtils.GetLeaderboard(-1))
         {
@@ -381,8 +392,9 @@ public static class Program
 
         if (SceneManager.GetActiveScene().name != pScene || !ReferenceEquals(lManager, pManager))
         {
+            // Its Starts (the views hiding) run on the next frame, with the next command.
             Console.WriteLine("scene: " + SceneManager.GetActiveScene().name);
-            Console.WriteLine("view: " + CurrentViews());
+            s_SceneFrame = Engine.FrameCount;
             return;
         }
 
@@ -427,6 +439,13 @@ public static class Program
 
         PrintCounted("created: ", lCreated);
         PrintCounted("destroyed: ", lDestroyed);
+
+        if (s_SceneFrame >= 0 && Engine.FrameCount > s_SceneFrame)
+        {
+            // The new scene's first frame has shown its starting view.
+            Console.WriteLine("view: " + CurrentViews());
+            s_SceneFrame = -1;
+        }
     }
 
     private static void PrintCounted(string pPrefix, List<string> pNames)

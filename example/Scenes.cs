@@ -216,7 +216,8 @@ public static class Scenes
     }
 
     /// <summary>
-    /// Level two: the shared rig with GameManager.isLevelOne false.
+    /// Level two: the shared rig with GameManager.isLevelOne false; the boss room (region BossRoom)
+    /// joins it through the LevelRig and the public Make helpers below.
     /// </summary>
     private static void BuildLevelTwo()
     {
@@ -405,11 +406,17 @@ public static class Scenes
 
     #region Level parts
 
+    /// <summary>
+    /// The number of a layer named in Register.
+    /// </summary>
     private static int Layer(string pName)
     {
         return LayerMask.NameToLayer(pName);
     }
 
+    /// <summary>
+    /// A mask of the named layers.
+    /// </summary>
     private static LayerMask Mask(params string[] pNames)
     {
         int lMask = 0;
@@ -451,6 +458,9 @@ public static class Scenes
         return lBox;
     }
 
+    /// <summary>
+    /// A particle system marked as an asset, for the scripts to instantiate.
+    /// </summary>
     public static ParticleSystem MakeParticlePrefab(string pName)
     {
         GameObject lObject = Make(pName);
@@ -459,6 +469,9 @@ public static class Scenes
         return lParticle;
     }
 
+    /// <summary>
+    /// A particle system in the scene under a parent.
+    /// </summary>
     private static ParticleSystem MakeParticle(string pName, Transform pParent)
     {
         return Make(pName, pParent).AddComponent<ParticleSystem>();
@@ -799,5 +812,164 @@ public static class Scenes
     #endregion
 
     #region BossRoom
+
+    /// <summary>
+    /// LevelTwo's boss room and chase, right of the run from pStartX (ground top y = 0; x below is
+    /// from pStartX): the boss-door checkpoint (4) raises the entry door (24) out of the way before
+    /// the player gets there; the room under a ceiling at y = 12 holds the boss coin (28), three
+    /// rotating platforms (36, 46, 56 at y = 5) and the pillar (41, risen in phase 3), six floor
+    /// spikes (31 to 66), three prisoners that come down from above to hang under the ceiling (40,
+    /// 50, 60; struck from the ceiling in inverse gravity), the boss (waiting above the room) and
+    /// BossManager; the exit door (76) drops when the boss dies; then the chase: checkpoint 80, chase
+    /// pickup 84, last pickup 110, end wall 117.
+    /// </summary>
+    private static void BuildBossRoom(LevelRig pRig, float pStartX)
+    {
+        Transform lRoom = Make("BossRoom").transform;
+        Vector3 lX = new Vector3(pStartX, 0f, 0f);
+
+        // Ground, ceiling, doors and walls.
+        MakeBox("BossGround", lRoom, lX + new Vector3(58f, -1f, 0f), new Vector2(120f, 2f), "Ground");
+        MakeBox("BossCeiling", lRoom, lX + new Vector3(50f, 12.5f, 0f), new Vector2(54f, 1f), "Ground", Global.TAG_CEIL);
+        GameObject lEntryDoor = MakeBox("BossEntryDoor", lRoom, lX + new Vector3(24f, 6f, 0f), new Vector2(2f, 12f), "Ground").gameObject;
+        MakeBox("BossDoor", lRoom, lX + new Vector3(76f, 4.5f, 0f), new Vector2(2f, 9f), "Ground").gameObject.AddComponent<BossDoor>();
+        MakeBox("BossDoorLintel", lRoom, lX + new Vector3(76f, 11f, 0f), new Vector2(2f, 4f), "Ground");
+        MakeBox("BossEndWall", lRoom, lX + new Vector3(117f, 10f, 0f), new Vector2(2f, 20f), "Ground");
+
+        Checkpoint lDoorCheckpoint = MakeCheckpoint(pRig, "BossDoorCheckpoint", lX + new Vector3(4f, 1.5f, 0f));
+        Set(lDoorCheckpoint, "_IsBossDoor", true);
+        Set(lDoorCheckpoint, "_BossDoor", lEntryDoor);
+        Set(lDoorCheckpoint, "_PointToZoom", lEntryDoor);
+        Set(lDoorCheckpoint, "heightAdded", 10f);
+        lDoorCheckpoint._IsBossPhase1 = true;
+        MakeCheckpoint(pRig, "BossChaseCheckpoint", lX + new Vector3(80f, 1.5f, 0f))._IsBossPhase2 = true;
+
+        Collectible lBossCoin = MakeCoin(pRig, "BossCoin", lX + new Vector3(28f, 1.5f, 0f), Collectible.CollectibleType.BossCoin);
+        MakeCoin(pRig, "BossChaseStart", lX + new Vector3(84f, 1.5f, 0f), Collectible.CollectibleType.SlowMo)._IsBossStartChase = true;
+        MakeCoin(pRig, "BossChaseEnd", lX + new Vector3(110f, 1.5f, 0f), Collectible.CollectibleType.SlowMo)._IsLast = true;
+
+        // Platforms that shake through their frame, then turn; the pillar is the container's last child.
+        Transform lPlatforms = Make("BossPlatforms", lRoom).AddComponent<RotatePlatformContainer>().transform;
+        List<Transform> lFrames = new List<Transform>();
+
+        for (int i = 1; i <= 3; i++)
+        {
+            Transform lPlatform = MakeBox("BossPlatform" + i, lPlatforms, lX + new Vector3(26f + 10f * i, 5f, 0f), new Vector2(4f, 0.5f), "Platform").transform;
+            GameObject lFrame = Make("BossPlatformFrame" + i, lPlatform);
+            lFrame.AddComponent<SpriteRenderer>().size = new Vector2(4.4f, 0.9f);
+            lFrames.Add(lFrame.transform);
+        }
+
+        MakeBox("BossPillar", lPlatforms, lX + new Vector3(41f, -2f, 0f), new Vector2(2f, 4f), "Platform");
+
+        // Floor spikes, lowered in the ground: the boss raises them two units (child 0 is their sprite).
+        Transform lSpikes = Make("BossSpikes", lRoom).transform;
+
+        for (int i = 1; i <= 6; i++)
+        {
+            ToggleSpikes lSpike = MakeToggleSpikes("BossSpike" + i, lSpikes, lX + new Vector3(24f + 7f * i, -0.8f, 0f), false);
+            Set(lSpike, "_InBossRoom", true);
+            Make("BossSpike" + i + "Sprite", lSpike.transform).AddComponent<SpriteRenderer>().size = new Vector2(1.5f, 1f);
+        }
+
+        // Prisoners: the scene's set in the container, and the prefab copied into it after a death.
+        Transform lRagdolls = Make("BossRagdollContainer", lRoom).transform;
+        lRagdolls.position = lX + new Vector3(50f, 12f, 0f);
+        MakeBossRagdolls(pRig, "BossRagdoll", lRagdolls, lRagdolls.position);
+        GameObject lRagdollsPrefab = MakeBossRagdolls(pRig, "BossPrefabRagdoll", null, Vector3.zero);
+        Engine.MakePrefab(lRagdollsPrefab);
+
+        // The boss: waits at its home above the ceiling, enters to the entry point, roams the area;
+        // child 0 is its model, hidden when it dies.
+        Transform lHome = Make("BossHome", lRoom).transform;
+        lHome.position = lX + new Vector3(50f, 22f, 0f);
+        Transform lEntry = Make("BossEntryPoint", lRoom).transform;
+        lEntry.position = lX + new Vector3(50f, 7f, 0f);
+        SpriteRenderer lArea = Make("BossArea", lRoom).AddComponent<SpriteRenderer>();
+        lArea.transform.position = lX + new Vector3(50f, 6f, 0f);
+        lArea.size = new Vector2(40f, 8f);
+
+        GameObject lBoss = Make("Boss", lRoom);
+        lBoss.transform.position = lHome.position;
+        GameObject lModel = Make("BossModel", lBoss.transform);
+        SpriteRenderer lSprite = lModel.AddComponent<SpriteRenderer>();
+        lSprite.size = new Vector2(3f, 3f);
+        HitFlash lFlash = Set(lModel.AddComponent<HitFlash>(), "_SpriteRenderer", lSprite);
+        Animator lAnimator = lModel.AddComponent<Animator>();
+        lModel.AddComponent<BossAnimator>();
+        BossMovement lMovement = lBoss.AddComponent<BossMovement>();
+        lMovement.bossAnimator = lAnimator;
+        lMovement._HitFlash = lFlash;
+        lMovement._HitParticle = MakeParticlePrefab("BossHitParticle");
+        lMovement._HitParticleDeathOne = MakeParticlePrefab("BossDeathParticle");
+        Set(lMovement, "_Model", lHome);
+        Set(lMovement, "_Offset", Make("BossOffset", lBoss.transform).transform);
+        Set(lMovement, "areaSpriteRenderer", lArea);
+        Set(lMovement, "_PositionToReach", lEntry);
+
+        // The chaser: waits above the room, then runs its two routes through the corridor; it kills.
+        BezierFollow lChaser = MakeBox("BossChaser", lRoom, lX + new Vector3(55f, 16f, 0f), new Vector2(2f, 4f), "Killzone").gameObject.AddComponent<BezierFollow>();
+        Set(lChaser, "_Routes", new Transform[]
+        {
+            MakeBossRoute("BossChaseRoute1", lRoom, lX, new Vector3(55f, 16f, 0f), new Vector3(65f, 16f, 0f), new Vector3(72f, 2f, 0f), new Vector3(82f, 2f, 0f)),
+            MakeBossRoute("BossChaseRoute2", lRoom, lX, new Vector3(82f, 2f, 0f), new Vector3(92f, 2f, 0f), new Vector3(102f, 2f, 0f), new Vector3(114f, 2f, 0f)),
+        });
+        Set(lChaser, "_Speed", 0.3f);
+
+        Managers.BossManager lManager = Make("BossManager", lRoom).AddComponent<Managers.BossManager>();
+        Set(lManager, "_PathChase", lChaser);
+        Set(lManager, "_Animator", lAnimator);
+        Set(lManager, "_GroundParticleManager", MakeBossParticles("BossGroundParticles", lRoom, lX + new Vector3(50f, 0f, 0f)));
+        Set(lManager, "_GroundParticlePoofManager", MakeBossParticles("BossSpikePoofParticles", lRoom, lX + new Vector3(50f, 0f, 0f)));
+        Set(lManager, "_AnimationCurve", FadingCurve());
+        lManager._BossPlatformContainerList = lFrames;
+        Set(lManager, "_RagdollContainer", lRagdolls);
+        Set(lManager, "_BossRagdollPrefab", lRagdollsPrefab.transform);
+        Set(lManager, "_BossCoin", lBossCoin.gameObject);
+    }
+
+    /// <summary>
+    /// Three boss-room prisoners under one group, hung 20 above their place under the ceiling (the
+    /// fight brings them down): anchors at pOrigin + (-10, 0, 10) + 20 up.
+    /// </summary>
+    private static GameObject MakeBossRagdolls(LevelRig pRig, string pName, Transform pParent, Vector3 pOrigin)
+    {
+        GameObject lGroup = Make(pName + "s", pParent);
+
+        for (int i = 1; i <= 3; i++)
+        {
+            MakeHangedRagdoll(pRig, pName + i, lGroup.transform, pOrigin + new Vector3(10f * i - 20f, 20f, 0f), true);
+        }
+
+        return lGroup;
+    }
+
+    /// <summary>
+    /// A chase route: a Transform whose four children are the Bézier control points (x from pX).
+    /// </summary>
+    private static Transform MakeBossRoute(string pName, Transform pParent, Vector3 pX, params Vector3[] pPoints)
+    {
+        Transform lRoute = Make(pName, pParent).transform;
+
+        for (int i = 0; i < pPoints.Length; i++)
+        {
+            Make(pName + "Point" + i, lRoute).transform.position = pX + pPoints[i];
+        }
+
+        return lRoute;
+    }
+
+    /// <summary>
+    /// A particle manager the boss plays (not bound to the player's gravity) with two systems.
+    /// </summary>
+    private static ActivateGroundParticle MakeBossParticles(string pName, Transform pParent, Vector3 pPosition)
+    {
+        GameObject lObject = Make(pName, pParent);
+        lObject.transform.position = pPosition;
+        MakeParticle(pName + "Left", lObject.transform).transform.localPosition = new Vector3(-10f, 0f, 0f);
+        MakeParticle(pName + "Right", lObject.transform).transform.localPosition = new Vector3(10f, 0f, 0f);
+        return lObject.AddComponent<ActivateGroundParticle>();
+    }
+
     #endregion
 }

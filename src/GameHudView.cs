@@ -54,14 +54,9 @@ public class GameHudView : View
 
     #region Listeners
 
-    /// <summary>
-    /// Time stops on every pause, not only the first one that runs PauseMenuView's Start; its
-    /// Return and Home buttons set it back to 1.
-    /// </summary>
     private void ON_Pause()
     {
         ViewManager.Show<PauseMenuView>();
-        Time.timeScale = 0;
     }
 
     #endregion

@@ -9,7 +9,8 @@ public class LooseScreen : View
 
     public override void Initialize()
     {
-        // Goes straight to the title scene by name.
-        _Home.onClick.AddListener(() => { SceneManager.LoadScene("TitleCard"); });
+        // Goes straight to the title scene by name, with time running again as PauseMenuView's
+        // Home does: a death stops time, and its coroutine ends with the level.
+        _Home.onClick.AddListener(() => { SceneManager.LoadScene("TitleCard"); Time.timeScale = 1; });
     }
 }

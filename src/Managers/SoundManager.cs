@@ -90,19 +90,6 @@ public class SoundManager : Singleton<SoundManager>
         }
     }
 
-    /// <summary>
-    /// FMOD instances outlive scenes, so the music is stopped here or it would keep playing over
-    /// the next scene's.
-    /// </summary>
-    protected override void OnDestroy()
-    {
-        base.OnDestroy();
-        MusicLevelOneInstance.stop(STOP_MODE.ALLOWFADEOUT);
-        MusicLevelOneInstance.release();
-        MusicLevelTwoInstance.stop(STOP_MODE.ALLOWFADEOUT);
-        MusicLevelTwoInstance.release();
-    }
-
     #endregion
 
     #region Public Methods

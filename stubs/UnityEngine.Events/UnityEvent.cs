@@ -25,7 +25,11 @@ namespace UnityEngine.Events
         {
             foreach (UnityAction lCall in _Listeners.ToArray())
             {
-                lCall();
+                // As in Unity, a listener whose target object has been destroyed is skipped.
+                if (!(lCall.Target is UnityEngine.Object lTarget) || lTarget != null)
+                {
+                    lCall();
+                }
             }
         }
     }

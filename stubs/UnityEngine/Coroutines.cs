@@ -17,7 +17,10 @@ namespace UnityEngine
     {
         internal readonly float _Seconds;
 
-        public WaitForSeconds(float pSeconds) { _Seconds = pSeconds; }
+        public WaitForSeconds(float pSeconds)
+        {
+            _Seconds = pSeconds;
+        }
     }
 
     /// <summary>Waits for pTime seconds of unscaled time.</summary>
@@ -25,7 +28,10 @@ namespace UnityEngine
     {
         public float waitTime { get; set; }
 
-        public WaitForSecondsRealtime(float pTime) { waitTime = pTime; }
+        public WaitForSecondsRealtime(float pTime)
+        {
+            waitTime = pTime;
+        }
     }
 
     /// <summary>Waits for the end of the current frame.</summary>
@@ -36,7 +42,14 @@ namespace UnityEngine
     /// <summary>A running coroutine. Yielding it from another coroutine waits for it to finish.</summary>
     public sealed class Coroutine : YieldInstruction
     {
-        internal enum EWait { Frame, Scaled, Unscaled, EndOfFrame, Coroutine }
+        internal enum EWait
+        {
+            Frame,
+            Scaled,
+            Unscaled,
+            EndOfFrame,
+            Coroutine
+        }
 
         internal MonoBehaviour _Owner;
         internal IEnumerator _Routine;
@@ -46,7 +59,9 @@ namespace UnityEngine
         internal double _Until;
         internal readonly List<Coroutine> _Waiters = new List<Coroutine>();
 
-        internal Coroutine() { }
+        internal Coroutine()
+        {
+        }
     }
 
     #endregion

@@ -109,9 +109,13 @@ namespace UnityEngine
         /// <summary>For tests: destroys everything (kept objects too) and resets time, input, random, layers, the scene registry and FMOD's recorded state.</summary>
         public static void Reset()
         {
-            foreach (GameObject lObject in s_Objects.ToArray())
+            // OnDestroy may create objects (a singleton found missing), so this takes a few passes.
+            for (int i = 0; i < 3 && s_Objects.Count > 0; i++)
             {
-                if (!lObject._Destroyed && lObject._Transform._Parent is null) DestroyObject(lObject);
+                foreach (GameObject lObject in s_Objects.ToArray())
+                {
+                    if (!lObject._Destroyed && lObject._Transform._Parent is null) DestroyObject(lObject);
+                }
             }
             s_Objects.Clear();
             s_Components.Clear();

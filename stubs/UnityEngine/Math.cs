@@ -87,6 +87,18 @@ namespace UnityEngine
         public static Vector3 forward => new Vector3(0, 0, 1);
         public static Vector3 back => new Vector3(0, 0, -1);
 
+        public float this[int pIndex]
+        {
+            get => pIndex == 0 ? x : pIndex == 1 ? y : pIndex == 2 ? z : throw new IndexOutOfRangeException("Invalid Vector3 index!");
+            set
+            {
+                if (pIndex == 0) x = value;
+                else if (pIndex == 1) y = value;
+                else if (pIndex == 2) z = value;
+                else throw new IndexOutOfRangeException("Invalid Vector3 index!");
+            }
+        }
+
         public float magnitude => (float)Math.Sqrt((double)x * x + (double)y * y + (double)z * z);
         public float sqrMagnitude => x * x + y * y + z * z;
         public Vector3 normalized => Normalize(this);
@@ -135,7 +147,13 @@ namespace UnityEngine
         public float z;
         public float w;
 
-        public Quaternion(float pX, float pY, float pZ, float pW) { x = pX; y = pY; z = pZ; w = pW; }
+        public Quaternion(float pX, float pY, float pZ, float pW)
+        {
+            x = pX;
+            y = pY;
+            z = pZ;
+            w = pW;
+        }
 
         public static Quaternion identity => new Quaternion(0, 0, 0, 1);
 
@@ -421,8 +439,20 @@ namespace UnityEngine
         public float b;
         public float a;
 
-        public Color(float pR, float pG, float pB, float pA) { r = pR; g = pG; b = pB; a = pA; }
-        public Color(float pR, float pG, float pB) { r = pR; g = pG; b = pB; a = 1f; }
+        public Color(float pR, float pG, float pB, float pA)
+        {
+            r = pR;
+            g = pG;
+            b = pB;
+            a = pA;
+        }
+        public Color(float pR, float pG, float pB)
+        {
+            r = pR;
+            g = pG;
+            b = pB;
+            a = 1f;
+        }
 
         public static Color white => new Color(1, 1, 1, 1);
         public static Color cyan => new Color(0, 1, 1, 1);

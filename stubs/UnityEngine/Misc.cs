@@ -215,7 +215,10 @@ namespace UnityEngine
     {
         public readonly string header;
 
-        public HeaderAttribute(string pHeader) { header = pHeader; }
+        public HeaderAttribute(string pHeader)
+        {
+            header = pHeader;
+        }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -224,7 +227,11 @@ namespace UnityEngine
         public readonly float min;
         public readonly float max;
 
-        public RangeAttribute(float pMin, float pMax) { min = pMin; max = pMax; }
+        public RangeAttribute(float pMin, float pMax)
+        {
+            min = pMin;
+            max = pMax;
+        }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -232,9 +239,10 @@ namespace UnityEngine
     {
         public readonly int lines;
 
-        public MultilineAttribute() : this(3) { }
-
-        public MultilineAttribute(int pLines) { lines = pLines; }
+        public MultilineAttribute(int pLines)
+        {
+            lines = pLines;
+        }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -256,7 +264,10 @@ namespace UnityEngine.Serialization
     {
         public string oldName { get; }
 
-        public FormerlySerializedAsAttribute(string pOldName) { oldName = pOldName; }
+        public FormerlySerializedAsAttribute(string pOldName)
+        {
+            oldName = pOldName;
+        }
     }
 }
 
