@@ -221,7 +221,7 @@ public static class Scenes
     /// </summary>
     private static void BuildLevelTwo()
     {
-        BuildLevel(false);
+        BuildBossRoom(BuildLevel(false), 10f);
     }
 
     /// <summary>
@@ -821,7 +821,8 @@ public static class Scenes
     /// spikes (31 to 66), three prisoners that come down from above to hang under the ceiling (40,
     /// 50, 60; struck from the ceiling in inverse gravity), the boss (waiting above the room) and
     /// BossManager; the exit door (76) drops when the boss dies; then the chase: checkpoint 80, chase
-    /// pickup 84, last pickup 110, end wall 117.
+    /// pickup 84, last pickup 110, end wall 117. LevelTwo's builder calls it after BuildLevel with the
+    /// x where its run ends (its ground reaching pStartX - 2).
     /// </summary>
     private static void BuildBossRoom(LevelRig pRig, float pStartX)
     {
@@ -930,7 +931,7 @@ public static class Scenes
 
     /// <summary>
     /// Three boss-room prisoners under one group, hung 20 above their place under the ceiling (the
-    /// fight brings them down): anchors at pOrigin + (-10, 0, 10) + 20 up.
+    /// fight brings them down): anchors 20 above pOrigin, 10 to its left, at it and 10 to its right.
     /// </summary>
     private static GameObject MakeBossRagdolls(LevelRig pRig, string pName, Transform pParent, Vector3 pOrigin)
     {

@@ -1,0 +1,157 @@
+using System.Collections.Generic;
+using System.IO;
+using BelveNo.Utils;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The rules of the game's plain helpers, through their public methods: score, users and their
+/// records in users.json, leaderboard order, easing ends and the event list tool's empty cases.
+/// </summary>
+public class RulesData : GameTest
+{
+    #region Score
+
+    [Fact]
+    public void ScoreRewardsSpeedAndCoinsAndIsNeverNegative()
+    {
+        Assert.Equal(1320, ScoreManager.GetScore(180f, 999f, 3, 6));
+        Assert.True(ScoreManager.GetScore(100f, 999f, 3, 6) > ScoreManager.GetScore(200f, 999f, 3, 6));
+        Assert.True(ScoreManager.GetScore(100f, 999f, 4, 6) > ScoreManager.GetScore(100f, 999f, 3, 6));
+        Assert.Equal(0, ScoreManager.GetScore(2000f, 999f, 0, 6));
+        Assert.Equal(1000, ScoreManager.GetScore(0f, 999f, 5, 0));
+        Assert.Equal(500, ScoreManager.GetScore(10f, 0f, 3, 6));
+    }
+
+    #endregion
+
+    #region Users
+
+    [Fact]
+    public void NobodyConnectedStoresNothing()
+    {
+        UserManager.Login("");
+        UserManager.SetLevelRecords(0, 10f, 1, 500, Vector3.one, new List<bool> { true });
+        UserManager.SetLevelCheckpoint(0, Vector3.one);
+
+        Assert.False(UserManager.IsUserConnected());
+        Assert.False(File.Exists(Path.Combine(_DataDir, UserManager.USERS_FILE)));
+        Assert.Empty(UserManager.GetStoredUsers());
+        Assert.Equal(Vector3.zero, UserManager.GetLastLevelCheckpoint(0));
+        Assert.Empty(UserManager.GetLevelCollectibles(0));
+    }
+
+    [Fact]
+    public void RecordsKeepBestScoreSumLevelsAndSurviveAReload()
+    {
+        UserManager.Login("ann");
+        UserManager.SetLevelRecords(0, 100f, 3, 500, new Vector3(12f, 1.5f, 0f), new List<bool> { true, false });
+        UserManager.SetLevelRecords(0, 200f, 1, 300, new Vector3(108f, 1.5f, 0f), new List<bool> { false, true });
+        UserManager.SetLevelRecords(1, 50f, 2, 250, Vector3.zero, new List<bool>());
+        UserManager.Login("bob");
+
+        Assert.Equal(Vector3.zero, UserManager.GetLastLevelCheckpoint(0));
+        Assert.Empty(UserManager.GetLevelCollectibles(0));
+
+        UserManager.Login("ann");
+        List<UserData> lUsers = UserManager.GetStoredUsers();
+        UserData lAnn = lUsers.Find(pUser => pUser.username == "ann");
+
+        Assert.Equal(2, lUsers.Count);
+        Assert.Equal(500, lAnn.levelStats[0].score);
+        Assert.Equal(200f, lAnn.levelStats[0].time);
+        Assert.Equal(1, lAnn.levelStats[0].coins);
+        Assert.Equal(750, lAnn.totalScore);
+        Assert.Equal(new Vector3(108f, 1.5f, 0f), UserManager.GetLastLevelCheckpoint(0));
+        Assert.Equal(new List<bool> { false, true }, UserManager.GetLevelCollectibles(0));
+
+        UserManager.SetLevelCheckpoint(0, Vector3.zero);
+        UserManager.Login("ann");
+
+        Assert.Equal(Vector3.zero, UserManager.GetLastLevelCheckpoint(0));
+        Assert.Equal(750, UserManager.GetStoredUsers().Find(pUser => pUser.username == "ann").totalScore);
+    }
+
+    #endregion
+
+    #region Leaderboard
+
+    [Fact]
+    public void LeaderboardOrdersByLevelOrByTotal()
+    {
+        Record("ann", 500, 250);
+        Record("bob", 100, 900);
+        Record("cara", 700, 0);
+        Record("dan", 0, 0);
+        Record("eve", 0, 0);
+
+        Assert.Equal(new[] { "cara", "ann", "bob", "dan", "eve" }, Names(LeaderboardUtils.GetLeaderboard(0)));
+        Assert.Equal(new[] { "bob", "ann", "cara", "dan", "eve" }, Names(LeaderboardUtils.GetLeaderboard(1)));
+        Assert.Equal(new[] { "bob", "ann", "cara", "dan", "eve" }, Names(LeaderboardUtils.GetLeaderboard(-1)));
+    }
+
+    /// <summary>
+    /// Stores a user with those level scores, as checkpoints would.
+    /// </summary>
+    private static void Record(string pName, int pLevelOne, int pLevelTwo)
+    {
+        UserManager.Login(pName);
+        UserManager.SetLevelRecords(0, 1f, 0, pLevelOne, Vector3.zero, new List<bool>());
+        UserManager.SetLevelRecords(1, 1f, 0, pLevelTwo, Vector3.zero, new List<bool>());
+    }
+
+    private static string[] Names(List<UserData> pUsers)
+    {
+        return pUsers.ConvertAll(pUser => pUser.username).ToArray();
+    }
+
+    #endregion
+
+    #region Easing
+
+    [Fact]
+    public void EasesStartAtFromAndEndAtTo()
+    {
+        Assert.Equal(3f, Easing.EaseInCubic(3f, -5f, 0f));
+        Assert.Equal(-5f, Easing.EaseInCubic(3f, -5f, 1f));
+        Assert.Equal(-5f, Easing.EaseInCubic(3f, -5f, 1.3f));
+        Assert.Equal(3f, Easing.EaseInOutElastic(3f, -5f, 0f));
+        Assert.Equal(-5f, Easing.EaseInOutElastic(3f, -5f, 1f));
+        Assert.Equal(3f, Easing.EaseInOutElastic(3f, -5f, -0.2f));
+    }
+
+    #endregion
+
+    #region Event list tool
+
+    [Fact]
+    public void MissingOrEmptyEventListWritesNoEnum()
+    {
+        string lFolder = Path.Combine(_DataDir, "project");
+        string lPrevious = Directory.GetCurrentDirectory();
+        Directory.CreateDirectory(lFolder);
+        Directory.SetCurrentDirectory(lFolder);
+
+        try
+        {
+            List<string> lEvents = ScriptableObject.CreateInstance<EConfigLoader>().LoadEvents();
+            Assert.NotNull(lEvents);
+            Assert.Empty(lEvents);
+
+            Directory.CreateDirectory(Path.GetDirectoryName(BuildOrEditorScript.TOOL_OUTPUT_PATH));
+            ScriptableObject.CreateInstance<BuildOrEditorScript>().GenerateEnum();
+            Assert.False(File.Exists(BuildOrEditorScript.TOOL_OUTPUT_PATH));
+
+            File.WriteAllText(BuildOrEditorScript.TOOL_OUTPUT_PATH, "kept");
+            ScriptableObject.CreateInstance<EConfigLoader>().SaveEvents(new List<string>());
+            ScriptableObject.CreateInstance<BuildOrEditorScript>().GenerateEnum();
+            Assert.Equal("kept", File.ReadAllText(BuildOrEditorScript.TOOL_OUTPUT_PATH));
+        }
+        finally
+        {
+            Directory.SetCurrentDirectory(lPrevious);
+        }
+    }
+
+    #endregion
+}

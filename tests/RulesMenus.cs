@@ -1,0 +1,113 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The TitleCard's menu rules: the views' back history, the leaderboard's rows when there are
+/// fewer or more users than rows, and texts that show the current language whenever they appear.
+/// </summary>
+public class RulesMenus : GameTest
+{
+    #region Helpers
+
+    /// <summary>
+    /// The scene object of that name, shown or hidden.
+    /// </summary>
+    private static GameObject Named(string pName)
+    {
+        return Engine.SceneObjects.First(pObject => pObject.name == pName);
+    }
+
+    private static string TextOf(string pName)
+    {
+        return Named(pName).GetComponent<Text>().text;
+    }
+
+    private static string[] ShownViews()
+    {
+        return Engine.SceneObjects.Where(pObject => pObject.activeInHierarchy && pObject.GetComponent<View>() != null).Select(pObject => pObject.name).ToArray();
+    }
+
+    #endregion
+
+    #region Views
+
+    [Fact]
+    public void BackReturnsThroughTheHistoryAndStopsWhenItIsEmpty()
+    {
+        Load("TitleCard");
+        ViewManager.ShowLast();
+        ViewManager.Show<PauseMenuView>();
+        Assert.Equal(new[] { "LogInMenu" }, ShownViews());
+
+        Do("type UsernameField ann", "click Login", "click Settings");
+        ViewManager.Show<CreditsMenuView>();
+        Assert.Equal(new[] { "CreditsMenuView" }, ShownViews());
+
+        Do("click CreditsBack");
+        Assert.Equal(new[] { "SettingsMenuView" }, ShownViews());
+        Do("click SettingsBack");
+        Assert.Equal(new[] { "MainMenuView" }, ShownViews());
+
+        ViewManager.ShowLast();
+        ViewManager.ShowLast();
+        Assert.Equal(new[] { "LogInMenu" }, ShownViews());
+    }
+
+    #endregion
+
+    #region Leaderboard
+
+    [Fact]
+    public void LeaderboardHidesRowsWithoutUsersAndShowsOnlyTheBestFive()
+    {
+        Load("TitleCard");
+        Do("click Login", "click Leaderboard");
+
+        for (int i = 1; i <= 5; i++)
+        {
+            Assert.False(Named("LeaderboardRow" + i).activeSelf);
+        }
+
+        for (int i = 1; i <= 6; i++)
+        {
+            UserManager.Login("user" + i);
+            UserManager.SetLevelRecords(0, 1f, 0, i * 100, Vector3.zero, new List<bool>());
+        }
+
+        Load("TitleCard");
+        Do("type UsernameField user1", "click Login", "click Leaderboard");
+
+        for (int i = 1; i <= 5; i++)
+        {
+            Assert.True(Named("LeaderboardRow" + i).activeSelf);
+            Assert.Equal(i + ".user" + (7 - i) + " : " + (7 - i) * 100, TextOf("LeaderboardRow" + i));
+        }
+    }
+
+    #endregion
+
+    #region Language
+
+    [Fact]
+    public void TextsShownLaterOrInANewSceneUseTheCurrentLanguage()
+    {
+        Load("TitleCard");
+        Do("click Login", "click Settings", "click Language", "click SettingsBack");
+        Assert.Equal("Jouer", TextOf("Play"));
+
+        Load("TitleCard");
+        Assert.Equal(5, LocalizationManager.texts.Count);
+        Assert.Equal("Jouer", TextOf("Play"));
+        Assert.Equal("Paramètres", TextOf("SettingsTitle"));
+
+        Do("click Login", "click Settings", "click Language");
+        Assert.Equal(Languages.English, LocalizationManager.currentLanguage);
+        Assert.Equal("Settings", TextOf("SettingsTitle"));
+        Assert.Equal("Play", TextOf("Play"));
+    }
+
+    #endregion
+}
