@@ -350,7 +350,13 @@ public static class Program
     {
         string lText = TextOf(pObject);
         string lActive = pObject.activeSelf && !pObject.activeInHierarchy ? "True (parent hidden)" : pObject.activeSelf.ToString();
-        Console.WriteLine($"{pObject.name}: position {Fmt(pObject.transform.position)}, active {lActive}" + (lText != null ? $", text \"{lText}\"" : ""));
+        // What a player would see of it: its turn, how faded it is, and whether its joints still hold.
+        SpriteRenderer lSprite = pObject.GetComponent<SpriteRenderer>();
+        Graphic lGraphic = pObject.GetComponent<Graphic>();
+        Joint2D[] lJoints = pObject.GetComponents<Joint2D>();
+        string lAlpha = lSprite != null ? $", alpha {Fmt(lSprite.color.a)}" : lGraphic != null ? $", alpha {Fmt(lGraphic.color.a)}" : "";
+        string lJoint = lJoints.Length > 0 ? ", joints " + string.Join(" ", lJoints.Select(j => j.enabled ? "on" : "off")) : "";
+        Console.WriteLine($"{pObject.name}: position {Fmt(pObject.transform.position)}, rotation {Fmt(pObject.transform.eulerAngles.z)}, active {lActive}{lAlpha}{lJoint}" + (lText != null ? $", text \"{lText}\"" : ""));
     }
 
     /// <summary>
