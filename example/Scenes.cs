@@ -605,15 +605,15 @@ public static class Scenes
 
     /// <summary>
     /// A ragdoll limb or body part: a body, a sprite that flashes when struck, and a hinge (off
-    /// until the rope or the body uses it).
+    /// until the rope or the body uses it, unless pHinged: held to the body until struck off).
     /// </summary>
-    private static GameObject MakeLimb(string pName, Transform pParent, Vector3 pLocal)
+    private static GameObject MakeLimb(string pName, Transform pParent, Vector3 pLocal, bool pHinged = false)
     {
         GameObject lLimb = Make(pName, pParent);
         lLimb.transform.localPosition = pLocal;
         AddFlashSprite(lLimb, new Vector2(0.3f, 0.8f));
         lLimb.AddComponent<Rigidbody2D>();
-        lLimb.AddComponent<HingeJoint2D>().enabled = false;
+        lLimb.AddComponent<HingeJoint2D>().enabled = pHinged;
         return lLimb;
     }
 
@@ -683,10 +683,10 @@ public static class Scenes
         AddFlashSprite(lBody, new Vector2(1f, 1.5f));
         lBody.AddComponent<BoxCollider2D>().size = new Vector2(1f, 1.5f);
 
-        GameObject lLeftArm = MakeLimb(pName + "LeftArm", lDoll.transform, new Vector3(-0.5f, -2.6f, 0f));
+        GameObject lLeftArm = MakeLimb(pName + "LeftArm", lDoll.transform, new Vector3(-0.5f, -2.6f, 0f), true);
         lLeftArm.AddComponent<FixedJoint2D>().enabled = false;
         Make(pName + "LeftHand", lLeftArm.transform);
-        GameObject lRightArm = MakeLimb(pName + "RightArm", lDoll.transform, new Vector3(0.5f, -2.6f, 0f));
+        GameObject lRightArm = MakeLimb(pName + "RightArm", lDoll.transform, new Vector3(0.5f, -2.6f, 0f), true);
         lRightArm.AddComponent<FixedJoint2D>().enabled = false;
         Make(pName + "RightHand", lRightArm.transform);
         GameObject lLegs = Make(pName + "Legs", lDoll.transform);
@@ -697,7 +697,7 @@ public static class Scenes
 
         foreach (string lSide in new[] { "Left", "Right" })
         {
-            MakeLimb(pName + lSide + "Leg", lLegs.transform, new Vector3(lSide == "Left" ? -0.25f : 0.25f, -0.5f, 0f)).AddComponent<FixedJoint2D>();
+            MakeLimb(pName + lSide + "Leg", lLegs.transform, new Vector3(lSide == "Left" ? -0.25f : 0.25f, -0.5f, 0f), true).AddComponent<FixedJoint2D>().enabled = false;
         }
 
         Set(lRagdoll, "_StartPoint", lStart);

@@ -79,7 +79,8 @@ public class DestructiblePlatform : MonoBehaviour
     /// </summary>
     public void HandlePlatformBreaking()
     {
-        PlatformBreaking();
+        // Once it breaks on its own, Update counts the time, so standing on it does not count it twice.
+        if (!_AutoBreaking) PlatformBreaking();
         if (_PlatformAlwaysBreak)
         {
             _AutoBreaking = true;

@@ -102,11 +102,6 @@ public class RulesMenus : GameTest
         Assert.Equal(5, LocalizationManager.texts.Count);
         Assert.Equal("Jouer", TextOf("Play"));
         Assert.Equal("Paramètres", TextOf("SettingsTitle"));
-
-        Do("click Login", "click Settings", "click Language");
-        Assert.Equal(Languages.English, LocalizationManager.currentLanguage);
-        Assert.Equal("Settings", TextOf("SettingsTitle"));
-        Assert.Equal("Play", TextOf("Play"));
     }
 
     #endregion

@@ -410,8 +410,9 @@ namespace Managers
                     }
 
                     // The trigger state is restored on every pass, not only once the spike has
-                    // settled.
+                    // settled, with the layer that goes with it, as ToggleSpikes sets it.
                     spike._IsTrigger = _BossToggleSpikeStartBoolList[i];
+                    spike.gameObject.layer = LayerMask.NameToLayer(spike._IsTrigger ? "Killzone" : "Default");
                 }
 
                 yield return null;
