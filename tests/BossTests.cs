@@ -6,7 +6,7 @@ using Xunit;
 /// <summary>
 /// Job 24: LevelTwo's boss room, from the boss door checkpoint to the end of the chase.
 /// </summary>
-public class BossTests : JobTest
+public class BossTests : GameTest
 {
     #region Helpers
 
@@ -40,14 +40,6 @@ public class BossTests : JobTest
         Assert.NotEqual(new Vector3(0f, 3f, -10f), Camera.main.transform.localPosition);
     }
 
-    /// <summary>
-    /// Puts the player just before the boss door checkpoint, where the run of LevelTwo ends.
-    /// </summary>
-    private static void PutAtBossDoor()
-    {
-        Player.Instance.transform.position = new Vector3(10f, 1.5f, 0f);
-    }
-
     #endregion
 
     [Fact]
@@ -55,7 +47,7 @@ public class BossTests : JobTest
     {
         Load("LevelTwo");
         Transform lBoss = Any("Boss").transform;
-        PutAtBossDoor();
+        PutPlayer(10f);
         RunTo(49.6f);
         Assert.Equal(16f, Any("BossEntryDoor").transform.position.y, 2);
         Assert.False(Shown("BossCoin"));
@@ -107,7 +99,7 @@ public class BossTests : JobTest
         Load("LevelTwo");
         Transform lBoss = Any("Boss").transform;
         Vector3 lHome = lBoss.position;
-        PutAtBossDoor();
+        PutPlayer(10f);
         RunTo(49.6f);
         Do("frames 100");
         StrikeFromTheCeiling();

@@ -1,8 +1,10 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using Managers;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -53,6 +55,36 @@ public abstract class GameTest : IDisposable
     protected static GameObject Find(string pName)
     {
         return GameObject.Find(pName);
+    }
+
+    /// <summary>
+    /// The live scene object of that name, shown or hidden (Find sees only shown ones).
+    /// </summary>
+    protected static GameObject Any(string pName)
+    {
+        return Engine.SceneObjects.First(pObject => pObject.name == pName);
+    }
+
+    protected static bool Shown(string pName)
+    {
+        return Any(pName).activeInHierarchy;
+    }
+
+    protected static string TextOf(string pName)
+    {
+        return Any(pName).GetComponent<Text>().text;
+    }
+
+    protected static Vector3 PlayerPos => Player.Instance.transform.position;
+
+    protected static string Mode => Player.Instance.DoAction.Method.Name;
+
+    /// <summary>
+    /// Puts the player at x on the ground (or at y), as a tester's shortcut along the run.
+    /// </summary>
+    protected static void PutPlayer(float pX, float pY = 1.5f)
+    {
+        Player.Instance.transform.position = new Vector3(pX, pY, 0f);
     }
 
     public void Dispose()

@@ -8,17 +8,9 @@ using Xunit;
 /// Jobs 6 to 23 and 25: playing LevelOne. Where a job sits far along the run, the player is put
 /// just before it, as a tester's shortcut; everything after is the game's own code.
 /// </summary>
-public class LevelOneTests : JobTest
+public class LevelOneTests : GameTest
 {
     #region Helpers
-
-    /// <summary>
-    /// Puts the player at x on the ground (or at y), at rest.
-    /// </summary>
-    private static void PutPlayer(float pX, float pY = 1.5f)
-    {
-        Player.Instance.transform.position = new Vector3(pX, pY, 0f);
-    }
 
     /// <summary>
     /// Logs in from the TitleCard and picks level one, as a player starts a saved run.

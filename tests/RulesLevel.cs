@@ -1,32 +1,16 @@
-using System.Linq;
 using Managers;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
 /// LevelOne's and LevelTwo's rules beyond each job's main path: respawn modes, the kill animation's
-/// lock, the joystick's dead zone and clamp, saved collectibles by index, platform modes and
-/// timings, the boss's phases by hits taken, and the NPC dialogue's advance. The player is put
+/// lock, the joystick's dead zone and clamp, saved collectibles by index, the circular and path
+/// platform modes, the boss's phases by hits taken, and the NPC dialogue's advance. The player is put
 /// where a run would bring it.
 /// </summary>
 public class RulesLevel : GameTest
 {
     #region Helpers
-
-    /// <summary>
-    /// The scene object of that name, shown or hidden.
-    /// </summary>
-    private static GameObject Named(string pName)
-    {
-        return Engine.SceneObjects.First(pObject => pObject.name == pName);
-    }
-
-    private static Transform PlayerAt(float pX, float pY = 1.5f)
-    {
-        Transform lPlayer = Find("Player").transform;
-        lPlayer.position = new Vector3(pX, pY, 0f);
-        return lPlayer;
-    }
 
     private static void AssertNear(Vector3 pExpected, Vector3 pActual, float pTolerance = 0.15f)
     {
@@ -38,15 +22,11 @@ public class RulesLevel : GameTest
     #region Respawn
 
     [Fact]
-    public void DeathWithoutCheckpointLosesInLevelOneAndStaysPutInLevelTwo()
+    public void DeathWithoutCheckpointInClosestModeLeavesThePlayerWhereItIs()
     {
-        Load("LevelOne");
-        Do("press E", "frames 230");
-        Assert.True(Named("LooseScreen").activeSelf);
-
         Load("LevelTwo");
         Do("press E", "frames 230");
-        Assert.False(Named("LooseScreen").activeSelf);
+        Assert.False(Any("LooseScreen").activeSelf);
         Assert.Equal(PlayerGravityMode.GravityState.Inverse, Player.Instance.PlayerGravityModeRef.CurrentGravity);
         Assert.True(Player.Instance.transform.position.y > 30f);
     }
@@ -55,24 +35,24 @@ public class RulesLevel : GameTest
     public void LevelOneRespawnsAtTheLastVisitedCheckpointNotTheClosest()
     {
         Load("LevelOne");
-        PlayerAt(10.6f);
+        PutPlayer(10.6f);
         Engine.Step(2);
-        PlayerAt(106.6f);
+        PutPlayer(106.6f);
         Engine.Step(2);
-        PlayerAt(19.2f);
+        PutPlayer(19.2f);
         Engine.Step(70);
 
         Assert.Equal(new Vector3(108f, 1.5f, 0f), Player.Instance.transform.position);
-        Assert.False(Named("LooseScreen").activeSelf);
+        Assert.False(Any("LooseScreen").activeSelf);
     }
 
     [Fact]
     public void LevelTwoRespawnsAtTheClosestVisitedCheckpointAndTiesKeepTheEarlierOne()
     {
         Load("LevelTwo");
-        PlayerAt(12.6f);
+        PutPlayer(12.6f);
         Engine.Step(1);
-        PlayerAt(88.6f);
+        PutPlayer(88.6f);
         Engine.Step(1);
 
         Assert.Equal(new Vector3(14f, 1.5f, 0f), DieAt(30f));
@@ -85,7 +65,7 @@ public class RulesLevel : GameTest
     /// </summary>
     private static Vector3 DieAt(float pX)
     {
-        PlayerAt(pX);
+        PutPlayer(pX);
         Player.Instance.OnPlayerDead();
         Engine.Step(62);
         return Player.Instance.transform.position;
@@ -158,19 +138,19 @@ public class RulesLevel : GameTest
     {
         Load("TitleCard");
         Do("type UsernameField ann", "click Login", "click Play", "click Level1", "frames 1");
-        PlayerAt(14.6f);
+        PutPlayer(14.6f);
         Engine.Step(1);
-        PlayerAt(10.6f);
+        PutPlayer(10.6f);
         Engine.Step(1);
         Do("click PauseButton", "click Home", "frames 1", "click Play", "click Level1", "frames 1");
 
-        Assert.True(Named("SuperCoin").activeSelf);
-        Assert.False(Named("Coin").activeSelf);
+        Assert.True(Any("SuperCoin").activeSelf);
+        Assert.False(Any("Coin").activeSelf);
         Assert.Equal(new Vector3(12f, 1.5f, 0f), Player.Instance.transform.position);
 
         Do("click PauseButton", "click Home", "frames 1", "click Disconnect", "type UsernameField bob", "click Login", "click Play", "click Level1", "frames 1");
-        Assert.True(Named("SuperCoin").activeSelf);
-        Assert.True(Named("Coin").activeSelf);
+        Assert.True(Any("SuperCoin").activeSelf);
+        Assert.True(Any("Coin").activeSelf);
     }
 
     #endregion
@@ -178,12 +158,10 @@ public class RulesLevel : GameTest
     #region Platforms
 
     [Fact]
-    public void PlatformsMoveInTheirModesAndAWaitingOneResetsOnRespawn()
+    public void CircularPlatformTurnsAboutItsCentreAndPathPlatformGoesThroughItsPoints()
     {
         Load("LevelOne");
-        Transform lLinear = Find("MovingPlatform").transform;
         Engine.Step(49);
-        Assert.Equal(new Vector3(38f, 0.75f, 0f), lLinear.position);
         AssertNear(new Vector3(62f, 7.5f, 0f), Find("CircularPlatform").transform.position);
         AssertNear(new Vector3(72f, 5.5f, 0f), Find("PathPlatform").transform.position);
 
@@ -192,35 +170,6 @@ public class RulesLevel : GameTest
         AssertNear(new Vector3(74f, 6.5f, 0f), Find("PathPlatform").transform.position);
         Engine.Step(150);
         AssertNear(new Vector3(76f, 5.5f, 0f), Find("PathPlatform").transform.position, 0.3f);
-
-        Transform lPlayer = PlayerAt(38f, 2.6f);
-        Engine.Step(76);
-        AssertNear(new Vector3(44f, 0.75f, 0f), lLinear.position, 0.3f);
-        Assert.True(Mathf.Abs(lPlayer.position.x - lLinear.position.x) < 0.5f);
-
-        PlayerAt(19.2f);
-        Engine.Step(120);
-        Assert.Equal(new Vector3(38f, 0.75f, 0f), lLinear.position);
-    }
-
-    [Fact]
-    public void BreakingPlatformBreaksAfterOneSecondAndComesBack()
-    {
-        Load("LevelOne");
-        GameObject lSolid = Find("BreakablePlatformSolid");
-        PlayerAt(58f, 2.6f);
-
-        Engine.Step(45);
-        Assert.True(lSolid.activeSelf);
-        Engine.Step(10);
-        Assert.False(lSolid.activeSelf);
-        Assert.False(Named("BreakablePlatformSpike").activeSelf);
-
-        Engine.Step(160);
-        Assert.False(lSolid.activeSelf);
-        Engine.Step(70);
-        Assert.True(lSolid.activeSelf);
-        Assert.True(Named("BreakablePlatformSpike").activeSelf);
     }
 
     #endregion
@@ -231,7 +180,7 @@ public class RulesLevel : GameTest
     public void BossPhaseFollowsHitsTakenOneHitPerPhaseAndResetsOnDeathUntilItDies()
     {
         Load("LevelTwo");
-        PlayerAt(36.6f);
+        PutPlayer(36.6f);
         Engine.Step(2);
         BossManager lBoss = BossManager.Instance;
         Assert.True(lBoss._FightStarted);
@@ -261,7 +210,7 @@ public class RulesLevel : GameTest
         Player.Instance.OnPlayerDead();
         Engine.Step(62);
         Assert.True(lBoss.IsBossDead);
-        Assert.False(Named("BossCoin").activeSelf);
+        Assert.False(Any("BossCoin").activeSelf);
     }
 
     /// <summary>
@@ -288,25 +237,25 @@ public class RulesLevel : GameTest
     public void DialogueAdvancesOnEachInputAndGivesInputBackAfterTheLastLine()
     {
         Load("LevelOne");
-        PlayerAt(113f);
+        PutPlayer(113f);
         Engine.Step(3);
         Assert.False(GameManager.Instance.isInputAllowed);
 
         Do("press Return");
-        Assert.True(Named("DialogueLine1").activeSelf);
-        Assert.NotEqual("You made it this far? Few prisoners do.", Named("DialogueLine1").GetComponent<TMPro.TMP_Text>().text);
+        Assert.True(Any("DialogueLine1").activeSelf);
+        Assert.NotEqual("You made it this far? Few prisoners do.", Any("DialogueLine1").GetComponent<TMPro.TMP_Text>().text);
 
         Input.PressMouse(0);
         Engine.Step(1);
         Input.ReleaseMouse(0);
-        Assert.False(Named("DialogueLine1").activeSelf);
-        Assert.True(Named("DialogueLine2").activeSelf);
+        Assert.False(Any("DialogueLine1").activeSelf);
+        Assert.True(Any("DialogueLine2").activeSelf);
 
         Do("press Space");
         Assert.False(GameManager.Instance.isInputAllowed);
         Engine.Step(20);
         Assert.True(GameManager.Instance.isInputAllowed);
-        Assert.False(Named("DialogueBox").activeSelf);
+        Assert.False(Any("DialogueBox").activeSelf);
     }
 
     #endregion

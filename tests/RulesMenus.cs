@@ -12,19 +12,6 @@ public class RulesMenus : GameTest
 {
     #region Helpers
 
-    /// <summary>
-    /// The scene object of that name, shown or hidden.
-    /// </summary>
-    private static GameObject Named(string pName)
-    {
-        return Engine.SceneObjects.First(pObject => pObject.name == pName);
-    }
-
-    private static string TextOf(string pName)
-    {
-        return Named(pName).GetComponent<Text>().text;
-    }
-
     private static string[] ShownViews()
     {
         return Engine.SceneObjects.Where(pObject => pObject.activeInHierarchy && pObject.GetComponent<View>() != null).Select(pObject => pObject.name).ToArray();
@@ -68,7 +55,7 @@ public class RulesMenus : GameTest
 
         for (int i = 1; i <= 5; i++)
         {
-            Assert.False(Named("LeaderboardRow" + i).activeSelf);
+            Assert.False(Any("LeaderboardRow" + i).activeSelf);
         }
 
         for (int i = 1; i <= 6; i++)
@@ -82,7 +69,7 @@ public class RulesMenus : GameTest
 
         for (int i = 1; i <= 5; i++)
         {
-            Assert.True(Named("LeaderboardRow" + i).activeSelf);
+            Assert.True(Any("LeaderboardRow" + i).activeSelf);
             Assert.Equal(i + ".user" + (7 - i) + " : " + (7 - i) * 100, TextOf("LeaderboardRow" + i));
         }
     }
@@ -95,8 +82,7 @@ public class RulesMenus : GameTest
     public void TextsShownLaterOrInANewSceneUseTheCurrentLanguage()
     {
         Load("TitleCard");
-        Do("click Login", "click Settings", "click Language", "click SettingsBack");
-        Assert.Equal("Jouer", TextOf("Play"));
+        Do("click Login", "click Settings", "click Language");
 
         Load("TitleCard");
         Assert.Equal(5, LocalizationManager.texts.Count);

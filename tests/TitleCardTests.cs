@@ -7,7 +7,7 @@ using Xunit;
 /// <summary>
 /// Jobs 1 to 5: the TitleCard menus, from the log-in to the level select.
 /// </summary>
-public class TitleCardTests : JobTest
+public class TitleCardTests : GameTest
 {
     #region Jobs
 

@@ -7,7 +7,7 @@ using Xunit;
 /// Jobs 26 to 28: the helpers nothing in the game calls, used as the README's example uses them,
 /// and the editor's event list tool through the host's commands.
 /// </summary>
-public class ToolTests : JobTest
+public class ToolTests : GameTest
 {
     [Fact]
     public void Job26_LaunchAfterRunsTheActionAfterTheDelay_RepeatsWhenRecursive_ThenTogglesOrDestroysItsHost()
