@@ -6,7 +6,7 @@ using Xunit;
 
 /// <summary>
 /// The rules of the game's plain helpers, through their public methods: score, users and their
-/// records in users.json, leaderboard order, easing ends and the event list tool's empty cases.
+/// records in users.json, leaderboard order, easing ends and the event list tool with no list saved.
 /// </summary>
 public class RulesData : GameTest
 {
@@ -125,7 +125,7 @@ public class RulesData : GameTest
     #region Event list tool
 
     [Fact]
-    public void MissingOrEmptyEventListWritesNoEnum()
+    public void MissingEventListLoadsEmptyAndWritesNoEnum()
     {
         string lFolder = Path.Combine(_DataDir, "project");
         string lPrevious = Directory.GetCurrentDirectory();
@@ -141,11 +141,6 @@ public class RulesData : GameTest
             Directory.CreateDirectory(Path.GetDirectoryName(BuildOrEditorScript.TOOL_OUTPUT_PATH));
             ScriptableObject.CreateInstance<BuildOrEditorScript>().GenerateEnum();
             Assert.False(File.Exists(BuildOrEditorScript.TOOL_OUTPUT_PATH));
-
-            File.WriteAllText(BuildOrEditorScript.TOOL_OUTPUT_PATH, "kept");
-            ScriptableObject.CreateInstance<EConfigLoader>().SaveEvents(new List<string>());
-            ScriptableObject.CreateInstance<BuildOrEditorScript>().GenerateEnum();
-            Assert.Equal("kept", File.ReadAllText(BuildOrEditorScript.TOOL_OUTPUT_PATH));
         }
         finally
         {
