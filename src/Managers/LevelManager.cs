@@ -36,7 +36,7 @@ namespace Managers
                 _LevelIndex = 0;
             else
                 _LevelIndex = 1;
-            // Each call adds another pair of listeners, so loading levels several times saves the
+            // Each call adds its listeners again, so loading levels several times saves the
             // records several times per event.
             EventManager.Instance.AddListener(EventType.OnCheckpointReached, () => OnCheckpointReached());
             // OnWin triggers a full record save, the same as a checkpoint, then OnWin clears the
