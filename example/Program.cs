@@ -324,7 +324,7 @@ public static class Program
         Console.WriteLine("player: " + (lHasPlayer ? Fmt(lPlayer.transform.position) : "none"));
         Console.WriteLine("mode: " + (lHasPlayer && lPlayer.DoAction != null ? lPlayer.DoAction.Method.Name : "none"));
         Console.WriteLine("gravity: " + (lHasPlayer && lPlayer.PlayerGravityModeRef != null ? lPlayer.PlayerGravityModeRef.CurrentGravity.ToString() : "none"));
-        Console.WriteLine("animation: " + (PlayerAnimator.currentState ?? "none"));
+        Console.WriteLine("animation: " + (lHasPlayer ? PlayerAnimator.currentState ?? "none" : "none"));
         Console.WriteLine("jumps: " + (lHasPlayer ? lPlayer.jumpCount.ToString() : "none"));
         Console.WriteLine("coins: " + FieldText(GameHudView.Instance));
         Console.WriteLine("timer: " + FieldText(Timer.Instance));
