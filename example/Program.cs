@@ -8,6 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using TMPro;
+using FMODUnity;
 
 /// <summary>
 /// Console host: loads a scene, then plays it from one command a line on standard input and prints
@@ -333,6 +334,9 @@ public static class Program
         Console.WriteLine("zoom: " + (Camera.main != null ? Fmt(Camera.main.orthographicSize) : "none"));
         Console.WriteLine("language: " + LocalizationManager.currentLanguage);
         Console.WriteLine("connected: " + UserManager.IsUserConnected());
+        // What FMOD would be playing (the music) and its parameters, as the sound stand-in keeps them.
+        Console.WriteLine("sound: " + string.Join(", ", RuntimeManager.Instances.Where(pSound => pSound.IsPlaying).Select(pSound => pSound.Path).DefaultIfEmpty("none")));
+        Console.WriteLine("sound parameters: " + string.Join(", ", RuntimeManager.ParameterValues.Select(pPair => pPair.Key + " " + Fmt(pPair.Value)).DefaultIfEmpty("none")));
 
         foreach (UserData lUser in LeaderboardUtils.GetLeaderboard(-1))
         {

@@ -245,9 +245,7 @@ public class RulesLevel : GameTest
         Assert.True(Any("DialogueLine1").activeSelf);
         Assert.NotEqual("You made it this far? Few prisoners do.", Any("DialogueLine1").GetComponent<TMPro.TMP_Text>().text);
 
-        Input.PressMouse(0);
-        Engine.Step(1);
-        Input.ReleaseMouse(0);
+        Do("press Mouse0");
         Assert.False(Any("DialogueLine1").activeSelf);
         Assert.True(Any("DialogueLine2").activeSelf);
 

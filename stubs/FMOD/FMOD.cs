@@ -137,8 +137,6 @@ namespace FMODUnity
     {
         public string Path;
 
-        public bool IsNull => string.IsNullOrEmpty(Path);
-
         public override string ToString() => Path;
     }
 

@@ -19,8 +19,6 @@ namespace UnityEngine.Events
 
         public void RemoveListener(UnityAction pCall) => _Listeners.Remove(pCall);
 
-        public void RemoveAllListeners() => _Listeners.Clear();
-
         public void Invoke()
         {
             foreach (UnityAction lCall in _Listeners.ToArray())

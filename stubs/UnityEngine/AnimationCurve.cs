@@ -32,6 +32,11 @@ namespace UnityEngine
     {
         public Keyframe[] keys;
 
+        /// <summary>An empty curve (no keys, evaluates to 0), as the serializer gives a new component.</summary>
+        public AnimationCurve() : this(new Keyframe[0])
+        {
+        }
+
         public AnimationCurve(params Keyframe[] pKeys)
         {
             keys = (Keyframe[])pKeys.Clone();
@@ -39,12 +44,6 @@ namespace UnityEngine
         }
 
         public int length => keys.Length;
-
-        public static AnimationCurve Linear(float pTimeStart, float pValueStart, float pTimeEnd, float pValueEnd)
-        {
-            float lSlope = (pValueEnd - pValueStart) / (pTimeEnd - pTimeStart);
-            return new AnimationCurve(new Keyframe(pTimeStart, pValueStart, 0f, lSlope), new Keyframe(pTimeEnd, pValueEnd, lSlope, 0f));
-        }
 
         public float Evaluate(float pTime)
         {

@@ -15,7 +15,6 @@ namespace UnityEngine
 
         public int pixelWidth => _SCREEN_WIDTH;
         public int pixelHeight => _SCREEN_HEIGHT;
-        public float aspect => (float)pixelWidth / pixelHeight;
 
         /// <summary>The first enabled camera on an active object tagged MainCamera.</summary>
         public static Camera main
@@ -38,13 +37,6 @@ namespace UnityEngine
             Vector3 lOffset = pPosition - transform.position;
             float lPixelsPerUnit = pixelHeight * 0.5f / orthographicSize;
             return new Vector3(pixelWidth * 0.5f + lOffset.x * lPixelsPerUnit, pixelHeight * 0.5f + lOffset.y * lPixelsPerUnit, lOffset.z);
-        }
-
-        public Vector3 ScreenToWorldPoint(Vector3 pPosition)
-        {
-            float lUnitsPerPixel = orthographicSize / (pixelHeight * 0.5f);
-            Vector3 lCamera = transform.position;
-            return new Vector3(lCamera.x + (pPosition.x - pixelWidth * 0.5f) * lUnitsPerPixel, lCamera.y + (pPosition.y - pixelHeight * 0.5f) * lUnitsPerPixel, lCamera.z + pPosition.z);
         }
     }
 }

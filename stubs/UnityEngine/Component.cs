@@ -69,8 +69,6 @@ namespace UnityEngine
                 Engine.EnabledChanged(this);
             }
         }
-
-        public bool isActiveAndEnabled => _Enabled && _GameObject.activeInHierarchy;
     }
 
     /// <summary>Base of game scripts: lifecycle methods by name, coroutines and Invoke.</summary>

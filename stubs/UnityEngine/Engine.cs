@@ -100,7 +100,7 @@ namespace UnityEngine
             foreach (Transform lChild in pObject._Transform._Children) MakePrefab(lChild.gameObject);
         }
 
-        /// <summary>Names a layer, as the project settings would (LayerMask.NameToLayer / LayerToName).</summary>
+        /// <summary>Names a layer, as the project settings would (read by LayerMask.NameToLayer).</summary>
         public static void SetLayerName(int pLayer, string pName) => LayerMask.s_Names[pLayer] = pName;
 
         /// <summary>Live, non-prefab objects in creation order (a snapshot).</summary>

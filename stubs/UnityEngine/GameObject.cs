@@ -26,10 +26,6 @@ namespace UnityEngine
 
         #region Construction
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string pName)
         {
             _Name = pName;

@@ -13,8 +13,6 @@ namespace UnityEngine
 
         private static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
-        private static readonly HashSet<int> s_MouseHeld = new HashSet<int>();
-        private static readonly HashSet<int> s_MouseDown = new HashSet<int>();
         private static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
         private static Touch[] s_Touches = new Touch[0];
 
@@ -26,9 +24,8 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode pKey) => s_Down.Contains(pKey);
 
-        public static bool GetMouseButton(int pButton) => s_MouseHeld.Contains(pButton);
-
-        public static bool GetMouseButtonDown(int pButton) => s_MouseDown.Contains(pButton);
+        /// <summary>A mouse button is a key too (Mouse0, Mouse1...), as in Unity.</summary>
+        public static bool GetMouseButtonDown(int pButton) => s_Down.Contains(KeyCode.Mouse0 + pButton);
 
         public static float GetAxis(string pAxisName) => s_Axes.TryGetValue(pAxisName, out float lValue) ? lValue : 0f;
 
@@ -51,14 +48,6 @@ namespace UnityEngine
 
         public static void Release(KeyCode pKey) => s_Held.Remove(pKey);
 
-        public static void PressMouse(int pButton)
-        {
-            s_MouseDown.Add(pButton);
-            s_MouseHeld.Add(pButton);
-        }
-
-        public static void ReleaseMouse(int pButton) => s_MouseHeld.Remove(pButton);
-
         /// <summary>Sets the current touches (none: no touch).</summary>
         public static void SetTouches(params Touch[] pTouches) => s_Touches = pTouches ?? new Touch[0];
 
@@ -71,14 +60,12 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             s_Down.Clear();
-            s_MouseDown.Clear();
         }
 
         internal static void Reset()
         {
             EndFrame();
             s_Held.Clear();
-            s_MouseHeld.Clear();
             s_Axes.Clear();
             s_Touches = new Touch[0];
         }
@@ -89,18 +76,7 @@ namespace UnityEngine
     /// <summary>A finger on the screen, in screen coordinates.</summary>
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public TouchPhase phase { get; set; }
-    }
-
-    public enum TouchPhase
-    {
-        Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled
     }
 
     /// <summary>Key codes (Unity's values for the keys listed).</summary>

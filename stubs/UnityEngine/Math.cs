@@ -38,12 +38,12 @@ namespace UnityEngine
         public static Vector2 Lerp(Vector2 pA, Vector2 pB, float pT) => LerpUnclamped(pA, pB, Mathf.Clamp01(pT));
         public static Vector2 LerpUnclamped(Vector2 pA, Vector2 pB, float pT) => new Vector2(pA.x + (pB.x - pA.x) * pT, pA.y + (pB.y - pA.y) * pT);
 
-        /// <summary>Unsigned angle in degrees between the two vectors.</summary>
+        /// <summary>Unsigned angle in degrees between the two vectors (0 if either is zero).</summary>
         public static float Angle(Vector2 pFrom, Vector2 pTo)
         {
-            float lDen = (float)Math.Sqrt((double)pFrom.sqrMagnitude * pTo.sqrMagnitude);
-            if (lDen < 1e-15f) return 0f;
-            return (float)(Math.Acos(Mathf.Clamp(Dot(pFrom, pTo) / lDen, -1f, 1f)) * 180.0 / Math.PI);
+            double lCross = (double)pFrom.x * pTo.y - (double)pFrom.y * pTo.x;
+            double lDot = (double)pFrom.x * pTo.x + (double)pFrom.y * pTo.y;
+            return (float)(Math.Atan2(Math.Abs(lCross), lDot) * 180.0 / Math.PI);
         }
 
         public static Vector2 operator +(Vector2 pA, Vector2 pB) => new Vector2(pA.x + pB.x, pA.y + pB.y);
@@ -76,26 +76,27 @@ namespace UnityEngine
         public float z;
 
         public Vector3(float pX, float pY, float pZ) { x = pX; y = pY; z = pZ; }
-        public Vector3(float pX, float pY) { x = pX; y = pY; z = 0; }
 
         public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
         public static Vector3 up => new Vector3(0, 1, 0);
-        public static Vector3 down => new Vector3(0, -1, 0);
         public static Vector3 left => new Vector3(-1, 0, 0);
         public static Vector3 right => new Vector3(1, 0, 0);
         public static Vector3 forward => new Vector3(0, 0, 1);
-        public static Vector3 back => new Vector3(0, 0, -1);
 
-        public float this[int pIndex]
+        /// <summary>Component by axis: 0 x, 1 y, 2 z.</summary>
+        public float this[int pAxis]
         {
-            get => pIndex == 0 ? x : pIndex == 1 ? y : pIndex == 2 ? z : throw new IndexOutOfRangeException("Invalid Vector3 index!");
+            get => pAxis switch { 0 => x, 1 => y, 2 => z, _ => throw new ArgumentOutOfRangeException(nameof(pAxis)) };
             set
             {
-                if (pIndex == 0) x = value;
-                else if (pIndex == 1) y = value;
-                else if (pIndex == 2) z = value;
-                else throw new IndexOutOfRangeException("Invalid Vector3 index!");
+                switch (pAxis)
+                {
+                    case 0: x = value; break;
+                    case 1: y = value; break;
+                    case 2: z = value; break;
+                    default: throw new ArgumentOutOfRangeException(nameof(pAxis));
+                }
             }
         }
 
@@ -146,6 +147,9 @@ namespace UnityEngine
         public float y;
         public float z;
         public float w;
+
+        /// <summary>Float rounding alone can part equal rotations by a few hundredths of a degree.</summary>
+        private const float _SAME_ROTATION_DEGREES = 0.1f;
 
         public Quaternion(float pX, float pY, float pZ, float pW)
         {
@@ -220,11 +224,11 @@ namespace UnityEngine
         public static Quaternion Inverse(Quaternion pQ) => new Quaternion(-pQ.x, -pQ.y, -pQ.z, pQ.w);
         public static float Dot(Quaternion pA, Quaternion pB) => pA.x * pB.x + pA.y * pB.y + pA.z * pB.z + pA.w * pB.w;
 
-        /// <summary>Angle in degrees between two rotations.</summary>
+        /// <summary>Angle in degrees of the turn from one rotation to the other: 2·acos(|a·b|).</summary>
         public static float Angle(Quaternion pA, Quaternion pB)
         {
-            float lDot = Mathf.Min(Mathf.Abs(Dot(pA, pB)), 1f);
-            return lDot > 0.999999f ? 0f : (float)(Math.Acos(lDot) * 2.0 * 180.0 / Math.PI);
+            float lCos = Math.Min(Math.Abs(Dot(pA, pB)), 1f);
+            return (float)(2.0 * Math.Acos(lCos) * 180.0 / Math.PI);
         }
 
         /// <summary>Spherical interpolation, t clamped to [0, 1].</summary>
@@ -275,7 +279,8 @@ namespace UnityEngine
             return pV + lT * pQ.w + Vector3.Cross(lQ, lT);
         }
 
-        public static bool operator ==(Quaternion pA, Quaternion pB) => Dot(pA, pB) > 0.999999f;
+        /// <summary>The same rotation (q and -q included), to within _SAME_ROTATION_DEGREES.</summary>
+        public static bool operator ==(Quaternion pA, Quaternion pB) => Angle(pA, pB) < _SAME_ROTATION_DEGREES;
         public static bool operator !=(Quaternion pA, Quaternion pB) => !(pA == pB);
 
         private static Quaternion FromBasis(Vector3 pX, Vector3 pY, Vector3 pZ)
@@ -349,7 +354,6 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
         public const float Infinity = float.PositiveInfinity;
         public const float Deg2Rad = PI / 180f;
-        public const float Rad2Deg = 180f / PI;
 
         public static float Abs(float pF) => Math.Abs(pF);
         public static int Abs(int pI) => Math.Abs(pI);
@@ -366,7 +370,6 @@ namespace UnityEngine
         public static float Sin(float pF) => (float)Math.Sin(pF);
         public static float Cos(float pF) => (float)Math.Cos(pF);
         public static float Tan(float pF) => (float)Math.Tan(pF);
-        public static float Atan(float pF) => (float)Math.Atan(pF);
         public static float Atan2(float pY, float pX) => (float)Math.Atan2(pY, pX);
         public static float Sqrt(float pF) => (float)Math.Sqrt(pF);
         public static float Pow(float pF, float pP) => (float)Math.Pow(pF, pP);
@@ -374,14 +377,18 @@ namespace UnityEngine
         public static int CeilToInt(float pF) => (int)Math.Ceiling(pF);
         public static int RoundToInt(float pF) => (int)Math.Round(pF);
 
-        /// <summary>Loops pT so that it is never larger than pLength and never smaller than 0.</summary>
-        public static float Repeat(float pT, float pLength) => Clamp(pT - Floor(pT / pLength) * pLength, 0f, pLength);
+        /// <summary>pT wrapped into [0, pLength): the remainder, moved up by pLength when negative.</summary>
+        public static float Repeat(float pT, float pLength)
+        {
+            float lRest = pT % pLength;
+            return lRest < 0f ? lRest + pLength : lRest;
+        }
 
-        /// <summary>Moves pT back and forth between 0 and pLength.</summary>
+        /// <summary>pT bounced between 0 and pLength: up over the first length of each 2 × pLength cycle, back down over the second.</summary>
         public static float PingPong(float pT, float pLength)
         {
-            pT = Repeat(pT, pLength * 2f);
-            return pLength - Abs(pT - pLength);
+            float lCycle = Repeat(pT, pLength * 2f);
+            return lCycle <= pLength ? lCycle : pLength * 2f - lCycle;
         }
 
         /// <summary>2D gradient noise in [0, 1], smooth and repeatable for the same inputs.</summary>
@@ -445,13 +452,6 @@ namespace UnityEngine
             g = pG;
             b = pB;
             a = pA;
-        }
-        public Color(float pR, float pG, float pB)
-        {
-            r = pR;
-            g = pG;
-            b = pB;
-            a = 1f;
         }
 
         public static Color white => new Color(1, 1, 1, 1);

@@ -153,7 +153,7 @@ namespace UnityEngine
     {
         internal static readonly string[] s_Names = new string[32];
 
-        private int m_Mask;
+        private int _Mask;
 
         static LayerMask()
         {
@@ -162,27 +162,16 @@ namespace UnityEngine
 
         public int value
         {
-            get => m_Mask;
-            set => m_Mask = value;
+            get => _Mask;
+            set => _Mask = value;
         }
 
-        public static implicit operator int(LayerMask pMask) => pMask.m_Mask;
+        public static implicit operator int(LayerMask pMask) => pMask._Mask;
 
-        public static implicit operator LayerMask(int pMask) => new LayerMask { m_Mask = pMask };
+        public static implicit operator LayerMask(int pMask) => new LayerMask { _Mask = pMask };
 
         /// <summary>The layer index of a named layer, or -1.</summary>
         public static int NameToLayer(string pLayerName) => string.IsNullOrEmpty(pLayerName) ? -1 : Array.IndexOf(s_Names, pLayerName);
-
-        public static int GetMask(params string[] pLayerNames)
-        {
-            int lMask = 0;
-            foreach (string lName in pLayerNames)
-            {
-                int lLayer = NameToLayer(lName);
-                if (lLayer >= 0) lMask |= 1 << lLayer;
-            }
-            return lMask;
-        }
 
         /// <summary>Back to Unity's built-in layers only.</summary>
         internal static void ResetNames()

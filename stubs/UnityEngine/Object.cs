@@ -32,8 +32,6 @@ namespace UnityEngine
             set => _Name = value;
         }
 
-        public int GetInstanceID() => _Id;
-
         internal static bool IsAlive(Object pObject) => pObject is not null && !pObject._Destroyed;
 
         public static bool operator ==(Object pA, Object pB)

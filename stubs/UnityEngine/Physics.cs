@@ -27,7 +27,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
 
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
@@ -80,7 +79,7 @@ namespace UnityEngine
                     continue;
                 }
                 Bounds lBox = lCollider.bounds;
-                if (!BoxSweep.Sweep(pRay.origin, Vector3.zero, pRay.direction, lBox.center, lBox.extents, out float lEnter, out _, out int lAxis)
+                if (!BoxSweep.Sweep(3, pRay.origin, Vector3.zero, pRay.direction, lBox.center, lBox.extents, out float lEnter, out int lAxis)
                     || lEnter < 0f || lEnter > pMaxDistance || lEnter >= lBest)
                 {
                     continue;

@@ -9,7 +9,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public Vector2 offset;
-        public bool isTrigger;
 
         /// <summary>World-space box, rotation ignored.</summary>
         public virtual Bounds bounds => new Bounds(WorldCenter, Vector3.zero);
@@ -63,13 +62,12 @@ namespace UnityEngine
     #region Physics2D
 
     /// <summary>
-    /// Queries over the active, enabled BoxCollider2D of the scene whose layer is in the mask.
-    /// Nothing is simulated.
+    /// Queries over the active, enabled BoxCollider2D of the scene whose layer is in the mask, in x and y
+    /// only: z (of colliders and queries) plays no part. Nothing is simulated.
     /// </summary>
     public static class Physics2D
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int AllLayers = ~0;
 
         /// <summary>When false, casts skip colliders that already overlap the start box or hold the ray origin.</summary>
         public static bool queriesStartInColliders = true;
@@ -120,8 +118,7 @@ namespace UnityEngine
             foreach (BoxCollider2D lCollider in Colliders(pLayerMask))
             {
                 Bounds lBox = lCollider.bounds;
-                Vector3 lExtents = new Vector3(lBox.extents.x, lBox.extents.y, 1f);
-                if (!BoxSweep.Sweep(pOrigin, pHalf, lDir, lBox.center, lExtents, out float lEnter, out float lExit, out int lAxis))
+                if (!BoxSweep.Sweep(2, pOrigin, pHalf, lDir, lBox.center, lBox.extents, out float lEnter, out int lAxis))
                 {
                     continue;
                 }
@@ -163,18 +160,19 @@ namespace UnityEngine
     #region BoxSweep
 
     /// <summary>
-    /// Slab test of a box of half size pHalf moving from pOrigin along pDir against a box (centre, extents):
-    /// the entry and exit distances along the ray, and the axis of entry. Grazing contacts (touching
-    /// sides parallel to the motion) do not count; a negative entry means the start already overlaps.
+    /// Slab test of a box of half size pHalf moving from pOrigin along pDir against a box (centre, extents),
+    /// over the first pAxes axes only (2: x and y, z ignored; 3: all): the entry distance along the ray
+    /// and the axis of entry. Grazing contacts (touching sides parallel to the motion) do not
+    /// count; a negative entry means the start already overlaps.
     /// </summary>
     internal static class BoxSweep
     {
-        internal static bool Sweep(Vector3 pOrigin, Vector3 pHalf, Vector3 pDir, Vector3 pCentre, Vector3 pExtents, out float pEnter, out float pExit, out int pAxis)
+        internal static bool Sweep(int pAxes, Vector3 pOrigin, Vector3 pHalf, Vector3 pDir, Vector3 pCentre, Vector3 pExtents, out float pEnter, out int pAxis)
         {
             pEnter = float.NegativeInfinity;
-            pExit = float.PositiveInfinity;
+            float lExit = float.PositiveInfinity;
             pAxis = -1;
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < pAxes; i++)
             {
                 float lReach = pExtents[i] + pHalf[i];
                 float lDelta = pCentre[i] - pOrigin[i];
@@ -193,9 +191,9 @@ namespace UnityEngine
                     pEnter = lNear;
                     pAxis = i;
                 }
-                pExit = Mathf.Min(pExit, lFar);
+                lExit = Mathf.Min(lExit, lFar);
             }
-            return pEnter < pExit && pExit > 0f;
+            return pEnter < lExit && lExit > 0f;
         }
     }
 

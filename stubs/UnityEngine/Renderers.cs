@@ -66,14 +66,11 @@ namespace UnityEngine
 
         public bool HasProperty(string pName) => _Floats.ContainsKey(pName) || _Colors.ContainsKey(pName);
         public void SetFloat(string pName, float pValue) => _Floats[pName] = pValue;
-        public float GetFloat(string pName) => _Floats.TryGetValue(pName, out float lValue) ? lValue : 0f;
         public void SetInt(string pName, int pValue) => _Floats[pName] = pValue;
-        public int GetInt(string pName) => (int)GetFloat(pName);
         public void SetColor(string pName, Color pValue) => _Colors[pName] = pValue;
         public Color GetColor(string pName) => _Colors.TryGetValue(pName, out Color lValue) ? lValue : default;
         public void EnableKeyword(string pKeyword) => _Keywords.Add(pKeyword);
         public void DisableKeyword(string pKeyword) => _Keywords.Remove(pKeyword);
-        public bool IsKeywordEnabled(string pKeyword) => _Keywords.Contains(pKeyword);
     }
 
     #endregion
@@ -153,8 +150,6 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Color color = Color.white;
-        public bool flipX;
-        public bool flipY;
         public Vector2 size = Vector2.one;
 
         public SpriteRenderer()
@@ -188,7 +183,6 @@ namespace UnityEngine
         }
 
         public Vector3 GetPosition(int pIndex) => _Positions[pIndex];
-        public void SetPosition(int pIndex, Vector3 pPosition) => _Positions[pIndex] = pPosition;
 
         /// <summary>Copies as many points as positionCount holds.</summary>
         public void SetPositions(Vector3[] pPositions)
@@ -201,7 +195,7 @@ namespace UnityEngine
 
     #region SkinnedMeshRenderer
 
-    /// <summary>Its bounds come from localBounds, which the host sets.</summary>
+    /// <summary>No mesh here: localBounds stays empty unless set, so bounds is a point at the transform.</summary>
     public class SkinnedMeshRenderer : Renderer
     {
     }

@@ -55,10 +55,9 @@ namespace UnityEngine
         public Rigidbody2D connectedBody;
     }
 
-    /// <summary>Joint with anchors in local space.</summary>
+    /// <summary>Joint with the anchor on the connected body, in that body's local space.</summary>
     public class AnchoredJoint2D : Joint2D
     {
-        public Vector2 anchor;
         public Vector2 connectedAnchor;
     }
 

@@ -27,12 +27,6 @@ namespace UnityEngine
             set => _LocalPosition = value;
         }
 
-        public Quaternion localRotation
-        {
-            get => _LocalRotation;
-            set => _LocalRotation = value.normalized;
-        }
-
         public Vector3 localScale
         {
             get => _LocalScale;
