@@ -49,8 +49,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Loads a scene at once: destroys every object not kept, runs the builder, then every Awake and
-        /// every OnEnable of the new active objects in creation order.
+        /// Loads a scene at once: destroys every object not kept, runs the builder, then the Awake and
+        /// OnEnable of each component of the new active objects in creation order.
         /// </summary>
         public static void LoadSceneNow(string pName)
         {
@@ -77,14 +77,12 @@ namespace UnityEngine
             List<Component> lComponents = lBuilt.Where(o => !o._IsPrefab).SelectMany(o => o._Components.ToArray()).OrderBy(c => c._Id).ToList();
             foreach (Component lComponent in lComponents)
             {
+                // Each component's OnEnable follows its own Awake, as in Unity.
                 if (!lComponent._Awoken && Object.IsAlive(lComponent) && IsRunnable(lComponent._GameObject))
                 {
                     lComponent._Awoken = true;
                     Call(lComponent, "Awake");
                 }
-            }
-            foreach (Component lComponent in lComponents)
-            {
                 if (lComponent._Awoken && !lComponent._EnableCalled && IsEnabled(lComponent) && Object.IsAlive(lComponent) && IsRunnable(lComponent._GameObject))
                 {
                     lComponent._EnableCalled = true;
