@@ -87,6 +87,26 @@ public abstract class GameTest : IDisposable
         Player.Instance.transform.position = new Vector3(pX, pY, 0f);
     }
 
+    /// <summary>
+    /// Runs pAction in a fresh project folder, the current folder the editor's tools expect.
+    /// </summary>
+    protected void InProjectFolder(Action pAction)
+    {
+        string lFolder = Path.Combine(_DataDir, "project");
+        string lPrevious = Directory.GetCurrentDirectory();
+        Directory.CreateDirectory(lFolder);
+        Directory.SetCurrentDirectory(lFolder);
+
+        try
+        {
+            pAction();
+        }
+        finally
+        {
+            Directory.SetCurrentDirectory(lPrevious);
+        }
+    }
+
     public void Dispose()
     {
         Engine.Reset();

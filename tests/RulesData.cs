@@ -127,12 +127,7 @@ public class RulesData : GameTest
     [Fact]
     public void MissingEventListLoadsEmptyAndWritesNoEnum()
     {
-        string lFolder = Path.Combine(_DataDir, "project");
-        string lPrevious = Directory.GetCurrentDirectory();
-        Directory.CreateDirectory(lFolder);
-        Directory.SetCurrentDirectory(lFolder);
-
-        try
+        InProjectFolder(() =>
         {
             List<string> lEvents = ScriptableObject.CreateInstance<EConfigLoader>().LoadEvents();
             Assert.NotNull(lEvents);
@@ -141,11 +136,7 @@ public class RulesData : GameTest
             Directory.CreateDirectory(Path.GetDirectoryName(BuildOrEditorScript.TOOL_OUTPUT_PATH));
             ScriptableObject.CreateInstance<BuildOrEditorScript>().GenerateEnum();
             Assert.False(File.Exists(BuildOrEditorScript.TOOL_OUTPUT_PATH));
-        }
-        finally
-        {
-            Directory.SetCurrentDirectory(lPrevious);
-        }
+        });
     }
 
     #endregion

@@ -34,12 +34,7 @@ public class ToolTests : GameTest
     [Fact]
     public void Job27_EventListToolSavesTheListAndGeneratesTheEnum_AndWritesNothingForAnEmptyList()
     {
-        string lFolder = Path.Combine(_DataDir, "project");
-        string lHere = Directory.GetCurrentDirectory();
-        Directory.CreateDirectory(lFolder);
-        Directory.SetCurrentDirectory(lFolder);
-
-        try
+        InProjectFolder(() =>
         {
             Do("events", "generate");
             Assert.False(File.Exists(BuildOrEditorScript.TOOL_OUTPUT_PATH));
@@ -51,11 +46,7 @@ public class ToolTests : GameTest
 
             Do("events", "generate");
             Assert.Equal(lLines, File.ReadAllLines(BuildOrEditorScript.TOOL_OUTPUT_PATH));
-        }
-        finally
-        {
-            Directory.SetCurrentDirectory(lHere);
-        }
+        });
     }
 
     [Fact]
