@@ -141,15 +141,12 @@ namespace UnityEngine
     /// around Z, then X, then Y.
     /// </summary>
     [Serializable]
-    public struct Quaternion : IEquatable<Quaternion>
+    public struct Quaternion
     {
         public float x;
         public float y;
         public float z;
         public float w;
-
-        /// <summary>Float rounding alone can part equal rotations by a few hundredths of a degree.</summary>
-        private const float _SAME_ROTATION_DEGREES = 0.1f;
 
         public Quaternion(float pX, float pY, float pZ, float pW)
         {
@@ -280,8 +277,6 @@ namespace UnityEngine
         }
 
         /// <summary>The same rotation (q and -q included), to within _SAME_ROTATION_DEGREES.</summary>
-        public static bool operator ==(Quaternion pA, Quaternion pB) => Angle(pA, pB) < _SAME_ROTATION_DEGREES;
-        public static bool operator !=(Quaternion pA, Quaternion pB) => !(pA == pB);
 
         private static Quaternion FromBasis(Vector3 pX, Vector3 pY, Vector3 pZ)
         {
@@ -338,9 +333,6 @@ namespace UnityEngine
             return lDeg >= 359.9999 ? 0f : (float)lDeg;
         }
 
-        public bool Equals(Quaternion pOther) => x.Equals(pOther.x) && y.Equals(pOther.y) && z.Equals(pOther.z) && w.Equals(pOther.w);
-        public override bool Equals(object pOther) => pOther is Quaternion lQ && Equals(lQ);
-        public override int GetHashCode() => HashCode.Combine(x, y, z, w);
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
     }
 
@@ -439,7 +431,7 @@ namespace UnityEngine
 
     /// <summary>RGBA colour with float channels in [0, 1].</summary>
     [Serializable]
-    public struct Color : IEquatable<Color>
+    public struct Color
     {
         public float r;
         public float g;
@@ -457,12 +449,6 @@ namespace UnityEngine
         public static Color white => new Color(1, 1, 1, 1);
         public static Color cyan => new Color(0, 1, 1, 1);
 
-        public static bool operator ==(Color pA, Color pB) => pA.r == pB.r && pA.g == pB.g && pA.b == pB.b && pA.a == pB.a;
-        public static bool operator !=(Color pA, Color pB) => !(pA == pB);
-
-        public bool Equals(Color pOther) => this == pOther;
-        public override bool Equals(object pOther) => pOther is Color lC && Equals(lC);
-        public override int GetHashCode() => HashCode.Combine(r, g, b, a);
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
     }
 
