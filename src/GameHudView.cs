@@ -54,9 +54,13 @@ public class GameHudView : View
 
     #region Listeners
 
+    /// <summary>
+    /// PauseMenuView's Start stops time only on the first pause, so every pause stops it here.
+    /// </summary>
     private void ON_Pause()
     {
         ViewManager.Show<PauseMenuView>();
+        Time.timeScale = 0;
     }
 
     #endregion

@@ -223,9 +223,13 @@ public class LevelOneTests : GameTest
         Do("click Return");
         Assert.Equal(1f, Time.timeScale);
         Assert.True(Shown("GameHudView"));
-        Do("click PauseButton", "click Home", "frames 1");
+        Do("click PauseButton", "press E", "frames 10");
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal(PlayerGravityMode.GravityState.Normal, Player.Instance.PlayerGravityModeRef.CurrentGravity);
+        Do("click Home", "frames 1");
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal("TitleCard", SceneManager.GetActiveScene().name);
+        Assert.DoesNotContain(FMODUnity.RuntimeManager.Instances, pSound => pSound.IsPlaying);
     }
 
     [Fact]

@@ -1,10 +1,11 @@
 using System;
 using BelveNo.Utils;
+using Managers;
 using UnityEngine;
 
 /// <summary>
-/// Keyboard input that is not movement: the gravity key, and the god mode flag that turns kill
-/// zones off.
+/// Keyboard input that is not movement: the gravity key, gated like the player's other input
+/// (allowed, time running), and the god mode flag that turns kill zones off.
 /// </summary>
 public class InputManager : Singleton<InputManager>
 {
@@ -22,7 +23,7 @@ public class InputManager : Singleton<InputManager>
 
     private void Update()
     {
-        if (Input.GetKeyDown(_GravityKey))
+        if (Input.GetKeyDown(_GravityKey) && GameManager.Instance.isInputAllowed && Time.timeScale > 0)
         {
             OnGravityInput?.Invoke();
         }

@@ -90,6 +90,18 @@ public class SoundManager : Singleton<SoundManager>
         }
     }
 
+    /// <summary>
+    /// FMOD instances outlive the scene: the level's music ends with its SoundManager.
+    /// </summary>
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        MusicLevelOneInstance.stop(STOP_MODE.ALLOWFADEOUT);
+        MusicLevelOneInstance.release();
+        MusicLevelTwoInstance.stop(STOP_MODE.ALLOWFADEOUT);
+        MusicLevelTwoInstance.release();
+    }
+
     #endregion
 
     #region Public Methods
