@@ -59,7 +59,7 @@ public class Checkpoint : MonoBehaviour
     public void OnVisit()
     {
         // LastCheckpoint being true means this was already the latest checkpoint, so the reached
-        // event isn't fired again.
+        // and win events aren't fired again.
         bool lAlreadyVisited = LastCheckpoint;
 
         if (!VisitedCheckpoint && isSound)
@@ -79,7 +79,7 @@ public class Checkpoint : MonoBehaviour
         
         if(!lAlreadyVisited)
             EventManager.Instance.TriggerEvent(EventType.OnCheckpointReached);
-        if (_IsWinCheckPoint)
+        if (_IsWinCheckPoint && !lAlreadyVisited)
         {
             EventManager.Instance.TriggerEvent(EventType.OnWin);
 

@@ -38,9 +38,12 @@ public class Collectible : MonoBehaviour
 
     private void Awake()
     {
-        // Every instance registers in the static list and is never removed from it here, so the
-        // list keeps entries across scene loads.
         coinsList.Add(this);
+    }
+
+    private void OnDestroy()
+    {
+        coinsList.Remove(this);
     }
 
     private void Start()
@@ -69,6 +72,9 @@ public class Collectible : MonoBehaviour
     }
     public void CollectibleEarned()
     {
+        // A slow-motion pickup stays touchable while its slow motion runs: it counts once.
+        if (isCollected) return;
+
         Managers.LevelManager.coinsCollected++;
 
         // The second flag marks it as taken since the last checkpoint so a respawn can restore it.

@@ -35,4 +35,8 @@ public class LevelStats
     /// Collected flag of each collectible, in the container's child order.
     /// </summary>
     public List<bool> collectibles = new List<bool>();
+    /// <summary>
+    /// Visited flag of each checkpoint, in the CheckpointHandler's order.
+    /// </summary>
+    public List<bool> checkpoints = new List<bool>();
 }

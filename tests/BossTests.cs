@@ -62,7 +62,11 @@ public class BossTests : GameTest
         RunTo(44.5f);
         Do("frames 400");
         Assert.Equal(LayerMask.NameToLayer("Killzone"), Any("BossSpike2").layer);
-        Do("frames 260");
+        // Inverted under the ceiling, the player is dropped back by the gravity attack.
+        Do("press E", "frames 60");
+        Assert.Equal(PlayerGravityMode.GravityState.Inverse, Player.Instance.PlayerGravityModeRef.CurrentGravity);
+        Do("frames 200");
+        Assert.Equal(PlayerGravityMode.GravityState.Normal, Player.Instance.PlayerGravityModeRef.CurrentGravity);
 
         // Second strike, on the next prisoner come down: phase 3 raises the pillar.
         RunTo(59.6f);
@@ -89,6 +93,7 @@ public class BossTests : GameTest
         RunTo(120f);
         Do("frames 300");
         Assert.True(Shown("WinScreen"));
+        Assert.Equal(3, LevelManager.coinsCollected);
         Do("frames 60");
         Assert.Equal("TitleCard", SceneManager.GetActiveScene().name);
     }

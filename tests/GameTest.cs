@@ -27,6 +27,7 @@ public abstract class GameTest : IDisposable
         LevelManager.coinsCollected = 0;
         LevelManager.lastCheckpoint = Vector3.zero;
         LevelManager.collectibles.Clear();
+        LevelManager.checkpoints.Clear();
         Collectible.coinsList.Clear();
         LocalizationManager.currentLanguage = Languages.English;
         Scenes.Register();

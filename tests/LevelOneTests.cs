@@ -199,9 +199,11 @@ public class LevelOneTests : GameTest
         Do("touch 400 200", "frames 40", "untouch");
         Assert.True(Shown("WinScreen"));
         Assert.False(Shown("GameHudView"));
-        Assert.True(Vignette.Instance.radius < 1f);
+        Vignette lVignette = Vignette.Instance;
+        Assert.True(lVignette.radius < 1f);
         Do("frames 60");
         Assert.Equal("LevelTwo", SceneManager.GetActiveScene().name);
+        Assert.Equal(0f, lVignette.radius);
         Assert.Equal(Vector3.zero, LevelOneRecord("bob").checkpoint);
 
         Load("TitleCard");

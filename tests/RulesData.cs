@@ -31,7 +31,7 @@ public class RulesData : GameTest
     public void NobodyConnectedStoresNothing()
     {
         UserManager.Login("");
-        UserManager.SetLevelRecords(0, 10f, 1, 500, Vector3.one, new List<bool> { true });
+        UserManager.SetLevelRecords(0, 10f, 1, 500, Vector3.one, new List<bool> { true }, new List<bool>());
         UserManager.SetLevelCheckpoint(0, Vector3.one);
 
         Assert.False(UserManager.IsUserConnected());
@@ -45,9 +45,9 @@ public class RulesData : GameTest
     public void RecordsKeepBestScoreSumLevelsAndSurviveAReload()
     {
         UserManager.Login("ann");
-        UserManager.SetLevelRecords(0, 100f, 3, 500, new Vector3(12f, 1.5f, 0f), new List<bool> { true, false });
-        UserManager.SetLevelRecords(0, 200f, 1, 300, new Vector3(108f, 1.5f, 0f), new List<bool> { false, true });
-        UserManager.SetLevelRecords(1, 50f, 2, 250, Vector3.zero, new List<bool>());
+        UserManager.SetLevelRecords(0, 100f, 3, 500, new Vector3(12f, 1.5f, 0f), new List<bool> { true, false }, new List<bool>());
+        UserManager.SetLevelRecords(0, 200f, 1, 300, new Vector3(108f, 1.5f, 0f), new List<bool> { false, true }, new List<bool>());
+        UserManager.SetLevelRecords(1, 50f, 2, 250, Vector3.zero, new List<bool>(), new List<bool>());
         UserManager.Login("bob");
 
         Assert.Equal(Vector3.zero, UserManager.GetLastLevelCheckpoint(0));
@@ -96,8 +96,8 @@ public class RulesData : GameTest
     private static void Record(string pName, int pLevelOne, int pLevelTwo)
     {
         UserManager.Login(pName);
-        UserManager.SetLevelRecords(0, 1f, 0, pLevelOne, Vector3.zero, new List<bool>());
-        UserManager.SetLevelRecords(1, 1f, 0, pLevelTwo, Vector3.zero, new List<bool>());
+        UserManager.SetLevelRecords(0, 1f, 0, pLevelOne, Vector3.zero, new List<bool>(), new List<bool>());
+        UserManager.SetLevelRecords(1, 1f, 0, pLevelTwo, Vector3.zero, new List<bool>(), new List<bool>());
     }
 
     private static string[] Names(List<UserData> pUsers)

@@ -4,7 +4,7 @@ using Xunit;
 
 /// <summary>
 /// LevelOne's and LevelTwo's rules beyond each job's main path: respawn modes, the kill animation's
-/// lock, the joystick's dead zone and clamp, saved collectibles by index, the circular and path
+/// lock, the joystick's dead zone and clamp, each user's saved records across loads, the circular and path
 /// platform modes, the boss's phases by hits taken, and the NPC dialogue's advance. The player is put
 /// where a run would bring it.
 /// </summary>
@@ -131,10 +131,13 @@ public class RulesLevel : GameTest
 
     #endregion
 
-    #region Collectibles
+    #region Records
 
+    /// <summary>
+    /// One session: ann takes the coin and two checkpoints, resumes, then bob plays after her.
+    /// </summary>
     [Fact]
-    public void SavedCollectiblesHideByIndexForTheirUserOnly()
+    public void SavedRunsKeepEachUsersPickupsCoinsCheckpointsAndScore()
     {
         Load("TitleCard");
         Do("type UsernameField ann", "click Login", "click Play", "click Level1", "frames 1");
@@ -142,15 +145,31 @@ public class RulesLevel : GameTest
         Engine.Step(1);
         PutPlayer(10.6f);
         Engine.Step(1);
+        int lScore = LevelOneRecord("ann").score;
+        PutPlayer(106.6f);
+        Engine.Step(1);
         Do("click PauseButton", "click Home", "frames 1", "click Play", "click Level1", "frames 1");
 
         Assert.True(Any("SuperCoin").activeSelf);
         Assert.False(Any("Coin").activeSelf);
-        Assert.Equal(new Vector3(12f, 1.5f, 0f), Player.Instance.transform.position);
+        Assert.Equal(new Vector3(108f, 1.5f, 0f), Player.Instance.transform.position);
+        Assert.True(Any("Checkpoint1").GetComponent<Checkpoint>().VisitedCheckpoint);
+        Assert.Equal(1, LevelOneRecord("ann").coins);
 
         Do("click PauseButton", "click Home", "frames 1", "click Disconnect", "type UsernameField bob", "click Login", "click Play", "click Level1", "frames 1");
         Assert.True(Any("SuperCoin").activeSelf);
         Assert.True(Any("Coin").activeSelf);
+        PutPlayer(14.6f);
+        Engine.Step(1);
+        PutPlayer(10.6f);
+        Engine.Step(1);
+        Assert.Equal(1, LevelOneRecord("bob").coins);
+        Assert.Equal(lScore, LevelOneRecord("bob").score);
+    }
+
+    private static LevelStats LevelOneRecord(string pName)
+    {
+        return UserManager.GetStoredUsers().Find(pUser => pUser.username == pName).levelStats[0];
     }
 
     #endregion

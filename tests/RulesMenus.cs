@@ -61,7 +61,7 @@ public class RulesMenus : GameTest
         for (int i = 1; i <= 6; i++)
         {
             UserManager.Login("user" + i);
-            UserManager.SetLevelRecords(0, 1f, 0, i * 100, Vector3.zero, new List<bool>());
+            UserManager.SetLevelRecords(0, 1f, 0, i * 100, Vector3.zero, new List<bool>(), new List<bool>());
         }
 
         Load("TitleCard");

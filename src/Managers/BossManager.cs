@@ -476,14 +476,14 @@ namespace Managers
         }
 
         /// <summary>
-        /// Only flips gravity back when the player is in anti-gravity, so calling it twice never
-        /// inverts a player who is already normal.
+        /// Drops an inverted player back to normal gravity with the hard reset, whether or not a
+        /// prisoner is in reach; a player who is already normal is left alone.
         /// </summary>
         private void ChangeGravity()
         {
             if (Player.Instance.PlayerGravityModeRef.CurrentGravity == PlayerGravityMode.GravityState.Inverse)
             {
-                Player.Instance.PlayerGravityModeRef.GravityStateChanger();
+                Player.Instance.PlayerGravityModeRef.SetNormalGravity();
             }
         }
 

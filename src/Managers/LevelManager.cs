@@ -46,7 +46,12 @@ namespace Managers
             // Collectibles and checkpoint come from saved data, so they must be read after
             // _LevelIndex is set above.
             collectibles = UserManager.GetLevelCollectibles(_LevelIndex);
+            // A resumed run counts the pickups it already took; a new one starts at 0.
+            coinsCollected = collectibles.FindAll(c => c).Count;
             lastCheckpoint = UserManager.GetLastLevelCheckpoint(_LevelIndex);
+            // Only a resumed run has visited checkpoints: a finished level, its saved checkpoint
+            // cleared by OnWin, starts again with none.
+            checkpoints = lastCheckpoint != Vector3.zero ? UserManager.GetLevelCheckpoints(_LevelIndex) : new List<bool>();
         }
 
         #endregion
@@ -62,7 +67,8 @@ namespace Managers
                 Collectible.coinsList.Count);
             UserManager.SetLevelRecords(_LevelIndex, timeToComplete, coinsCollected, pointsToAdd,
                 CheckpointHandler.currentCheckpointHandler.GetLastCheckpointPos(),
-                CollectibleContainer.Instance.GetCollectiblesStatus());
+                CollectibleContainer.Instance.GetCollectiblesStatus(),
+                CheckpointHandler.currentCheckpointHandler.GetCheckpointsStatus());
         }
 
         #endregion

@@ -73,6 +73,15 @@ public static class UserManager
     }
 
     /// <summary>
+    /// A copy of the connected user's visited checkpoint flags for the level; empty when there are none.
+    /// </summary>
+    public static List<bool> GetLevelCheckpoints(int pLevelIndex)
+    {
+        LevelStats lStats = GetLevelStats(pLevelIndex);
+        return lStats != null && lStats.checkpoints != null ? new List<bool>(lStats.checkpoints) : new List<bool>();
+    }
+
+    /// <summary>
     /// Zero when nobody is connected or no checkpoint is saved for the level.
     /// </summary>
     public static Vector3 GetLastLevelCheckpoint(int pLevelIndex)
@@ -111,7 +120,7 @@ public static class UserManager
     /// Saves the run's progress for the level. The level keeps its best score and totalScore is
     /// the sum of the level scores.
     /// </summary>
-    public static void SetLevelRecords(int pLevelIndex, float pTime, int pCoins, int pScore, Vector3 pCheckpoint, List<bool> pCollectibles)
+    public static void SetLevelRecords(int pLevelIndex, float pTime, int pCoins, int pScore, Vector3 pCheckpoint, List<bool> pCollectibles, List<bool> pCheckpoints)
     {
         LevelStats lStats = GetLevelStats(pLevelIndex);
 
@@ -125,6 +134,7 @@ public static class UserManager
         lStats.score = Mathf.Max(lStats.score, pScore);
         lStats.checkpoint = pCheckpoint;
         lStats.collectibles = new List<bool>(pCollectibles);
+        lStats.checkpoints = new List<bool>(pCheckpoints);
 
         s_CurrentUser.totalScore = 0;
 
