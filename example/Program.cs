@@ -358,9 +358,11 @@ public static class Program
         SpriteRenderer lSprite = pObject.GetComponent<SpriteRenderer>();
         Graphic lGraphic = pObject.GetComponent<Graphic>();
         Joint2D[] lJoints = pObject.GetComponents<Joint2D>();
+        CanvasGroup lGroup = pObject.GetComponent<CanvasGroup>();
         string lAlpha = lSprite != null ? $", alpha {Fmt(lSprite.color.a)}" : lGraphic != null ? $", alpha {Fmt(lGraphic.color.a)}" : "";
         string lJoint = lJoints.Length > 0 ? ", joints " + string.Join(" ", lJoints.Select(j => j.enabled ? "on" : "off")) : "";
-        Console.WriteLine($"{pObject.name}: position {Fmt(pObject.transform.position)}, rotation {Fmt(pObject.transform.eulerAngles.z)}, active {lActive}{lAlpha}{lJoint}" + (lText != null ? $", text \"{lText}\"" : ""));
+        string lGroupAlpha = lGroup != null ? $", group alpha {Fmt(lGroup.alpha)}" : "";
+        Console.WriteLine($"{pObject.name}: position {Fmt(pObject.transform.position)}, rotation {Fmt(pObject.transform.eulerAngles.z)}, active {lActive}{lAlpha}{lGroupAlpha}{lJoint}" + (lText != null ? $", text \"{lText}\"" : ""));
     }
 
     /// <summary>

@@ -216,12 +216,15 @@ public static class Scenes
     }
 
     /// <summary>
-    /// Level two: the shared rig with GameManager.isLevelOne false; the boss room (region BossRoom)
-    /// joins it through the LevelRig and the public Make helpers below.
+    /// Level two: the shared rig with GameManager.isLevelOne false and a checkpoint at the player's
+    /// spawn (ClosestCheckpoint respawns need a visited one); the boss room (region BossRoom) joins
+    /// it through the LevelRig and the public Make helpers below.
     /// </summary>
     private static void BuildLevelTwo()
     {
-        BuildBossRoom(BuildLevel(false), 10f);
+        LevelRig lRig = BuildLevel(false);
+        MakeCheckpoint(lRig, "SpawnCheckpoint", new Vector3(0f, 1.5f, 0f));
+        BuildBossRoom(lRig, 10f);
     }
 
     /// <summary>
@@ -735,7 +738,8 @@ public static class Scenes
         Make("DialogueLine2", lLines.transform).AddComponent<TextMeshProUGUI>().text = "Sacrifice yourself to turn the world upside down.";
         GameObject lArrow = Make("DialogueArrow", lDialogue.transform);
         lArrow.AddComponent<Image>();
-        GameObject lIllu = Make("SacrificeIllu", lDialogue.transform);
+        // Beside the dialogue, not under it: the dialogue's own group has faded out when it shows.
+        GameObject lIllu = Make("SacrificeIllu", pRig.canvas);
         lIllu.AddComponent<CanvasGroup>().alpha = 0f;
         lIllu.AddComponent<Image>();
 

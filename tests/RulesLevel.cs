@@ -22,13 +22,13 @@ public class RulesLevel : GameTest
     #region Respawn
 
     [Fact]
-    public void DeathWithoutCheckpointInClosestModeLeavesThePlayerWhereItIs()
+    public void LevelTwoDeathBeforeTheBossDoorRespawnsAtTheSpawnCheckpointInNormalGravity()
     {
         Load("LevelTwo");
         Do("press E", "frames 230");
         Assert.False(Any("LooseScreen").activeSelf);
-        Assert.Equal(PlayerGravityMode.GravityState.Inverse, Player.Instance.PlayerGravityModeRef.CurrentGravity);
-        Assert.True(Player.Instance.transform.position.y > 30f);
+        Assert.Equal(PlayerGravityMode.GravityState.Normal, Player.Instance.PlayerGravityModeRef.CurrentGravity);
+        Assert.Equal(new Vector3(0f, 1.5f, 0f), Player.Instance.transform.position);
     }
 
     [Fact]
