@@ -74,7 +74,12 @@ public class CollectibleContainer : Singleton<CollectibleContainer>
                 collectible.isCollected = collectible.isCollectedAfterCheckpoint = false;
                 Managers.LevelManager.coinsCollected--;
                 // Takes back what CollectibleEarned added to the HUD: 1 for a coin, 10 for a super coin.
-                GameHudView.Instance.UpdateText(collectible.collectibleType == Collectible.CollectibleType.Coin ? -1 : collectible.collectibleType == Collectible.CollectibleType.SuperCoin ? -10 : 0);
+                int lTakenBack = 0;
+                if (collectible.collectibleType == Collectible.CollectibleType.Coin)
+                    lTakenBack = 1;
+                else if (collectible.collectibleType == Collectible.CollectibleType.SuperCoin)
+                    lTakenBack = 10;
+                GameHudView.Instance.UpdateText(-lTakenBack);
                 // Re-arms the grab sound so the restored pickup plays it again when recollected.
                 collectibles[i]._PlaySoundOnce = false;
             }

@@ -99,7 +99,7 @@ public class BossTests : GameTest
     }
 
     [Fact]
-    public void Job24_DeathOnTheBossSpikes_SendsTheBossHome_AndTheRoomCanBeCrossedAgain()
+    public void Job24_ADeathResetsTheBossItsPlatformsAndSpikes_AndTheRoomCanBeCrossedAgain()
     {
         Load("LevelTwo");
         Transform lBoss = Any("Boss").transform;
@@ -108,16 +108,26 @@ public class BossTests : GameTest
         RunTo(49.6f);
         Do("frames 100");
         StrikeFromTheCeiling();
-        Do("frames 680");
-        Assert.Equal(LayerMask.NameToLayer("Killzone"), Any("BossSpike2").layer);
 
-        Do("touch 0 200", "frames 20", "untouch", "frames 200");
-        Assert.Equal(new Vector3(14f, 1.5f, 0f), PlayerPos);
+        // A death right after the platforms' first turn: sacrificed out from under the ceiling.
+        RunTo(30f);
+        Do("press E", "frames 30");
+        Assert.Equal(180f, Any("BossPlatform1").transform.eulerAngles.z, 1);
+        Do("frames 300");
+        Assert.Equal(14f, PlayerPos.x);
         Assert.Equal(lHome, lBoss.position);
         Assert.False(BossMovement.Instance._IsBossStarted);
         Assert.True(Shown("BossCoin"));
         Assert.Equal(0f, Any("BossPlatform1").transform.eulerAngles.z, 1);
 
+        // A death on the raised spikes: the reset lowers them.
+        RunTo(49.6f);
+        Do("frames 100");
+        StrikeFromTheCeiling();
+        Do("frames 680");
+        Assert.Equal(LayerMask.NameToLayer("Killzone"), Any("BossSpike2").layer);
+        Do("touch 0 200", "frames 20", "untouch", "frames 200");
+        Assert.Equal(new Vector3(14f, 1.5f, 0f), PlayerPos);
         RunTo(49.6f);
         Assert.True(PlayerPos.x >= 49.6f, "the player died on the way back, at " + PlayerPos.x);
     }

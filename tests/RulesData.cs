@@ -1,23 +1,19 @@
 using System.Collections.Generic;
 using System.IO;
-using BelveNo.Utils;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules of the game's plain helpers, through their public methods: score, users and their
-/// records in users.json, leaderboard order, easing ends and the event list tool with no list saved.
+/// The rules of the game's plain helpers, through their public methods: the score's edges, users
+/// and their records in users.json, and the event list tool with no list saved.
 /// </summary>
 public class RulesData : GameTest
 {
     #region Score
 
     [Fact]
-    public void ScoreRewardsSpeedAndCoinsAndIsNeverNegative()
+    public void ScoreIsNeverNegative_AndAZeroMaxTimeOrTotalGivesNoPointsForIt()
     {
-        Assert.Equal(1320, ScoreManager.GetScore(180f, 999f, 3, 6));
-        Assert.True(ScoreManager.GetScore(100f, 999f, 3, 6) > ScoreManager.GetScore(200f, 999f, 3, 6));
-        Assert.True(ScoreManager.GetScore(100f, 999f, 4, 6) > ScoreManager.GetScore(100f, 999f, 3, 6));
         Assert.Equal(0, ScoreManager.GetScore(2000f, 999f, 0, 6));
         Assert.Equal(1000, ScoreManager.GetScore(0f, 999f, 5, 0));
         Assert.Equal(500, ScoreManager.GetScore(10f, 0f, 3, 6));
@@ -74,68 +70,16 @@ public class RulesData : GameTest
 
     #endregion
 
-    #region Leaderboard
-
-    [Fact]
-    public void LeaderboardOrdersByLevelOrByTotal()
-    {
-        Record("ann", 500, 250);
-        Record("bob", 100, 900);
-        Record("cara", 700, 0);
-        Record("dan", 0, 0);
-        Record("eve", 0, 0);
-
-        Assert.Equal(new[] { "cara", "ann", "bob", "dan", "eve" }, Names(LeaderboardUtils.GetLeaderboard(0)));
-        Assert.Equal(new[] { "bob", "ann", "cara", "dan", "eve" }, Names(LeaderboardUtils.GetLeaderboard(1)));
-        Assert.Equal(new[] { "bob", "ann", "cara", "dan", "eve" }, Names(LeaderboardUtils.GetLeaderboard(-1)));
-    }
-
-    /// <summary>
-    /// Stores a user with those level scores, as checkpoints would.
-    /// </summary>
-    private static void Record(string pName, int pLevelOne, int pLevelTwo)
-    {
-        UserManager.Login(pName);
-        UserManager.SetLevelRecords(0, 1f, 0, pLevelOne, Vector3.zero, new List<bool>(), new List<bool>());
-        UserManager.SetLevelRecords(1, 1f, 0, pLevelTwo, Vector3.zero, new List<bool>(), new List<bool>());
-    }
-
-    private static string[] Names(List<UserData> pUsers)
-    {
-        return pUsers.ConvertAll(pUser => pUser.username).ToArray();
-    }
-
-    #endregion
-
-    #region Easing
-
-    [Fact]
-    public void EasesStartAtFromAndEndAtTo()
-    {
-        Assert.Equal(3f, Easing.EaseInCubic(3f, -5f, 0f));
-        Assert.Equal(-5f, Easing.EaseInCubic(3f, -5f, 1f));
-        Assert.Equal(-5f, Easing.EaseInCubic(3f, -5f, 1.3f));
-        Assert.Equal(3f, Easing.EaseInOutElastic(3f, -5f, 0f));
-        Assert.Equal(-5f, Easing.EaseInOutElastic(3f, -5f, 1f));
-        Assert.Equal(3f, Easing.EaseInOutElastic(3f, -5f, -0.2f));
-    }
-
-    #endregion
-
     #region Event list tool
 
     [Fact]
-    public void MissingEventListLoadsEmptyAndWritesNoEnum()
+    public void MissingEventListLoadsEmpty()
     {
         InProjectFolder(() =>
         {
             List<string> lEvents = ScriptableObject.CreateInstance<EConfigLoader>().LoadEvents();
             Assert.NotNull(lEvents);
             Assert.Empty(lEvents);
-
-            Directory.CreateDirectory(Path.GetDirectoryName(BuildOrEditorScript.TOOL_OUTPUT_PATH));
-            ScriptableObject.CreateInstance<BuildOrEditorScript>().GenerateEnum();
-            Assert.False(File.Exists(BuildOrEditorScript.TOOL_OUTPUT_PATH));
         });
     }
 

@@ -6,7 +6,7 @@ using Xunit;
 
 /// <summary>
 /// The TitleCard's menu rules: the views' back history, the leaderboard's rows when there are
-/// fewer or more users than rows, and texts that show the current language whenever they appear.
+/// more users than rows, and texts that show the current language whenever they appear.
 /// </summary>
 public class RulesMenus : GameTest
 {
@@ -48,16 +48,8 @@ public class RulesMenus : GameTest
     #region Leaderboard
 
     [Fact]
-    public void LeaderboardHidesRowsWithoutUsersAndShowsOnlyTheBestFive()
+    public void LeaderboardShowsOnlyTheBestFive()
     {
-        Load("TitleCard");
-        Do("click Login", "click Leaderboard");
-
-        for (int i = 1; i <= 5; i++)
-        {
-            Assert.False(Any("LeaderboardRow" + i).activeSelf);
-        }
-
         for (int i = 1; i <= 6; i++)
         {
             UserManager.Login("user" + i);

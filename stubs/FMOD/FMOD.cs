@@ -24,7 +24,6 @@ namespace FMOD
     public struct ATTRIBUTES_3D
     {
         public VECTOR position;
-        public VECTOR velocity;
         public VECTOR forward;
         public VECTOR up;
     }
@@ -44,7 +43,7 @@ namespace FMOD.Studio
 
     /// <summary>
     /// Handle to an event instance. A default or released handle is invalid and its calls return
-    /// ERR_INVALID_HANDLE. Path, IsPlaying, Volume and Position are for the host to show.
+    /// ERR_INVALID_HANDLE. Path and IsPlaying are for the host to show.
     /// </summary>
     public struct EventInstance
     {
@@ -64,8 +63,6 @@ namespace FMOD.Studio
 
         public string Path => _State?.Path;
         public bool IsPlaying => _State != null && _State.IsPlaying;
-        public float Volume => _State?.Volume ?? 0f;
-        public Vector3 Position => _State?.Position ?? Vector3.zero;
 
         public bool isValid() => _State != null && !_State.Released;
 
@@ -136,8 +133,6 @@ namespace FMODUnity
     public struct EventReference
     {
         public string Path;
-
-        public override string ToString() => Path;
     }
 
     #endregion
@@ -214,8 +209,6 @@ namespace FMODUnity
                 up = ToFMODVector(Vector3.up),
             };
         }
-
-        public static FMOD.ATTRIBUTES_3D To3DAttributes(GameObject pObject) => To3DAttributes(pObject.transform.position);
     }
 
     #endregion

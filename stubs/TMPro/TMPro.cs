@@ -14,11 +14,6 @@ namespace TMPro
     {
     }
 
-    /// <summary>TextMeshPro text in the world.</summary>
-    public class TextMeshPro : TMP_Text
-    {
-    }
-
     /// <summary>Input field; the host types by setting text.</summary>
     public class TMP_InputField : Selectable
     {

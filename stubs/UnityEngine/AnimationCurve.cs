@@ -43,8 +43,6 @@ namespace UnityEngine
             Array.Sort(keys, (pA, pB) => pA.time.CompareTo(pB.time));
         }
 
-        public int length => keys.Length;
-
         public float Evaluate(float pTime)
         {
             if (keys.Length == 0)

@@ -28,12 +28,6 @@ namespace UnityEngine
             set => _GameObject.name = value;
         }
 
-        public string tag
-        {
-            get => _GameObject.tag;
-            set => _GameObject.tag = value;
-        }
-
         public bool CompareTag(string pTag) => _GameObject.CompareTag(pTag);
 
         #endregion

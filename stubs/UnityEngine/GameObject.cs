@@ -34,14 +34,6 @@ namespace UnityEngine
             Engine.Register(this);
         }
 
-        public GameObject(string pName, params Type[] pComponents) : this(pName)
-        {
-            foreach (Type lType in pComponents)
-            {
-                AddComponent(lType);
-            }
-        }
-
         #endregion
 
         #region State

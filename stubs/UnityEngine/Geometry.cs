@@ -16,11 +16,7 @@ namespace UnityEngine
             size = pSize;
         }
 
-        public Vector3 extents
-        {
-            get => size * 0.5f;
-            set => size = value * 2f;
-        }
+        public Vector3 extents => size * 0.5f;
         public Vector3 min => center - extents;
         public Vector3 max => center + extents;
 

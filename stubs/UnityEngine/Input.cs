@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     /// <summary>
     /// Input as the host sets it. Press flags are true for one frame (its FixedUpdates included)
-    /// and cleared at its end; held keys, touches and axes stay until changed.
+    /// and cleared at its end; held keys and touches stay until changed.
     /// </summary>
     public static class Input
     {
@@ -13,7 +13,6 @@ namespace UnityEngine
 
         private static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
-        private static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
         private static Touch[] s_Touches = new Touch[0];
 
         #endregion
@@ -27,7 +26,8 @@ namespace UnityEngine
         /// <summary>A mouse button is a key too (Mouse0, Mouse1...), as in Unity.</summary>
         public static bool GetMouseButtonDown(int pButton) => s_Down.Contains(KeyCode.Mouse0 + pButton);
 
-        public static float GetAxis(string pAxisName) => s_Axes.TryGetValue(pAxisName, out float lValue) ? lValue : 0f;
+        /// <summary>0: a phone has no axes; the game's touch buttons and joystick move the player.</summary>
+        public static float GetAxis(string pAxisName) => 0f;
 
         public static int touchCount => s_Touches.Length;
 
@@ -51,8 +51,6 @@ namespace UnityEngine
         /// <summary>Sets the current touches (none: no touch).</summary>
         public static void SetTouches(params Touch[] pTouches) => s_Touches = pTouches ?? new Touch[0];
 
-        public static void SetAxis(string pAxisName, float pValue) => s_Axes[pAxisName] = pValue;
-
         #endregion
 
         #region Engine
@@ -66,7 +64,6 @@ namespace UnityEngine
         {
             EndFrame();
             s_Held.Clear();
-            s_Axes.Clear();
             s_Touches = new Touch[0];
         }
 
@@ -79,29 +76,12 @@ namespace UnityEngine
         public Vector2 position { get; set; }
     }
 
-    /// <summary>Key codes (Unity's values for the keys listed).</summary>
+    /// <summary>Key codes the game, the host and the tests use (Unity's values).</summary>
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
         Return = 13,
-        Escape = 27,
         Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127,
-        KeypadEnter = 271,
-        UpArrow = 273,
-        DownArrow = 274,
-        RightArrow = 275,
-        LeftArrow = 276,
-        RightShift = 303,
-        LeftShift = 304,
-        RightControl = 305,
-        LeftControl = 306,
+        E = 101,
         Mouse0 = 323,
-        Mouse1 = 324,
-        Mouse2 = 325
     }
 }

@@ -34,7 +34,6 @@ namespace UnityEngine
         }
 
         public static float Distance(Vector2 pA, Vector2 pB) => (pA - pB).magnitude;
-        public static float Dot(Vector2 pA, Vector2 pB) => pA.x * pB.x + pA.y * pB.y;
         public static Vector2 Lerp(Vector2 pA, Vector2 pB, float pT) => LerpUnclamped(pA, pB, Mathf.Clamp01(pT));
         public static Vector2 LerpUnclamped(Vector2 pA, Vector2 pB, float pT) => new Vector2(pA.x + (pB.x - pA.x) * pT, pA.y + (pB.y - pA.y) * pT);
 
@@ -52,8 +51,6 @@ namespace UnityEngine
         public static Vector2 operator *(Vector2 pA, float pD) => new Vector2(pA.x * pD, pA.y * pD);
         public static Vector2 operator *(float pD, Vector2 pA) => new Vector2(pA.x * pD, pA.y * pD);
         public static Vector2 operator /(Vector2 pA, float pD) => new Vector2(pA.x / pD, pA.y / pD);
-        public static bool operator ==(Vector2 pA, Vector2 pB) => (pA - pB).sqrMagnitude < 1e-10f;
-        public static bool operator !=(Vector2 pA, Vector2 pB) => !(pA == pB);
         public static implicit operator Vector3(Vector2 pV) => new Vector3(pV.x, pV.y, 0);
         public static implicit operator Vector2(Vector3 pV) => new Vector2(pV.x, pV.y);
 
@@ -158,11 +155,7 @@ namespace UnityEngine
 
         public static Quaternion identity => new Quaternion(0, 0, 0, 1);
 
-        public Vector3 eulerAngles
-        {
-            get => ToEuler(this);
-            set => this = Euler(value);
-        }
+        public Vector3 eulerAngles => ToEuler(this);
 
         public Quaternion normalized
         {
@@ -348,14 +341,12 @@ namespace UnityEngine
         public const float Deg2Rad = PI / 180f;
 
         public static float Abs(float pF) => Math.Abs(pF);
-        public static int Abs(int pI) => Math.Abs(pI);
         public static float Sign(float pF) => pF >= 0f ? 1f : -1f;
         public static float Min(float pA, float pB) => pA < pB ? pA : pB;
         public static int Min(int pA, int pB) => pA < pB ? pA : pB;
         public static float Max(float pA, float pB) => pA > pB ? pA : pB;
         public static int Max(int pA, int pB) => pA > pB ? pA : pB;
         public static float Clamp(float pV, float pMin, float pMax) => pV < pMin ? pMin : pV > pMax ? pMax : pV;
-        public static int Clamp(int pV, int pMin, int pMax) => pV < pMin ? pMin : pV > pMax ? pMax : pV;
         public static float Clamp01(float pV) => pV < 0f ? 0f : pV > 1f ? 1f : pV;
         public static float Lerp(float pA, float pB, float pT) => pA + (pB - pA) * Clamp01(pT);
         public static float LerpUnclamped(float pA, float pB, float pT) => pA + (pB - pA) * pT;
@@ -365,7 +356,6 @@ namespace UnityEngine
         public static float Atan2(float pY, float pX) => (float)Math.Atan2(pY, pX);
         public static float Sqrt(float pF) => (float)Math.Sqrt(pF);
         public static float Pow(float pF, float pP) => (float)Math.Pow(pF, pP);
-        public static float Floor(float pF) => (float)Math.Floor(pF);
         public static int CeilToInt(float pF) => (int)Math.Ceiling(pF);
         public static int RoundToInt(float pF) => (int)Math.Round(pF);
 

@@ -59,8 +59,6 @@ namespace UnityEngine
         private static readonly JsonSerializerOptions s_Options = CreateOptions(false);
         private static readonly JsonSerializerOptions s_Pretty = CreateOptions(true);
 
-        public static string ToJson(object pObject) => ToJson(pObject, false);
-
         public static string ToJson(object pObject, bool pPrettyPrint) =>
             pObject == null ? "" : JsonSerializer.Serialize(pObject, pObject.GetType(), pPrettyPrint ? s_Pretty : s_Options);
 
@@ -160,12 +158,6 @@ namespace UnityEngine
             ResetNames();
         }
 
-        public int value
-        {
-            get => _Mask;
-            set => _Mask = value;
-        }
-
         public static implicit operator int(LayerMask pMask) => pMask._Mask;
 
         public static implicit operator LayerMask(int pMask) => new LayerMask { _Mask = pMask };
@@ -239,7 +231,6 @@ namespace UnityEngine
     {
         public string fileName { get; set; }
         public string menuName { get; set; }
-        public int order { get; set; }
     }
 
     #endregion
@@ -247,16 +238,9 @@ namespace UnityEngine
 
 namespace UnityEngine.Serialization
 {
-    /// <summary>Names a field's former serialized name.</summary>
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    /// <summary>Names a field's former serialized name; FadeTool's using needs the namespace.</summary>
     public sealed class FormerlySerializedAsAttribute : Attribute
     {
-        public string oldName { get; }
-
-        public FormerlySerializedAsAttribute(string pOldName)
-        {
-            oldName = pOldName;
-        }
     }
 }
 

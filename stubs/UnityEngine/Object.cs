@@ -54,8 +54,6 @@ namespace UnityEngine
 
         #region Instantiate
 
-        public static T Instantiate<T>(T pOriginal) where T : Object => Engine.Instantiate(pOriginal, null, false, default, default);
-
         public static T Instantiate<T>(T pOriginal, Transform pParent) where T : Object => Engine.Instantiate(pOriginal, pParent, false, default, default);
 
         public static T Instantiate<T>(T pOriginal, Vector3 pPosition, Quaternion pRotation) where T : Object => Engine.Instantiate(pOriginal, null, true, pPosition, pRotation);

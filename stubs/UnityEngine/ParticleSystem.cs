@@ -2,42 +2,23 @@
 namespace UnityEngine
 {
     /// <summary>
-    /// Records whether the system plays. Until Play or Stop is called it plays while its object is
-    /// active if main.playOnAwake is set (the default), as Unity starts such systems when shown.
-    /// The modules are views on the system's own fields, as in Unity.
+    /// Play and Stop draw nothing and nothing reads them back. The modules are views on the
+    /// system's own fields, as in Unity.
     /// </summary>
     public class ParticleSystem : Component
     {
         #region State
 
-        private bool? _Playing;
-        private bool _PlayOnAwake = true;
         private MinMaxCurve _GravityModifier;
         private bool _VelocityEnabled;
         private MinMaxCurve _VelocityX;
 
-        public bool isPlaying => gameObject.activeInHierarchy && (_Playing ?? _PlayOnAwake);
-
         public MainModule main => new MainModule(this);
         public VelocityOverLifetimeModule velocityOverLifetime => new VelocityOverLifetimeModule(this);
 
-        /// <summary>Plays this system and, by default, those below it.</summary>
-        public void Play(bool pWithChildren = true) => SetPlaying(true, pWithChildren);
+        public void Play(bool pWithChildren = true) { }
 
-        public void Stop(bool pWithChildren = true) => SetPlaying(false, pWithChildren);
-
-        private void SetPlaying(bool pPlaying, bool pWithChildren)
-        {
-            if (!pWithChildren)
-            {
-                _Playing = pPlaying;
-                return;
-            }
-            foreach (ParticleSystem lSystem in GetComponentsInChildren<ParticleSystem>())
-            {
-                lSystem._Playing = pPlaying;
-            }
-        }
+        public void Stop(bool pWithChildren = true) { }
 
         #endregion
 
@@ -58,12 +39,6 @@ namespace UnityEngine
             private readonly ParticleSystem _System;
 
             internal MainModule(ParticleSystem pSystem) { _System = pSystem; }
-
-            public bool playOnAwake
-            {
-                get => _System._PlayOnAwake;
-                set => _System._PlayOnAwake = value;
-            }
 
             public MinMaxCurve gravityModifier
             {

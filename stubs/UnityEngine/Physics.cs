@@ -55,8 +55,6 @@ namespace UnityEngine
         public Vector3 point;
         public Vector3 normal;
         public float distance;
-
-        public Transform transform => collider != null ? collider.transform : null;
     }
 
     #endregion

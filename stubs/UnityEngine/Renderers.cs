@@ -79,8 +79,8 @@ namespace UnityEngine
 
     /// <summary>
     /// Base renderer. material / materials give this renderer's own copies (made on first access, as
-    /// Unity does); sharedMaterial gives the assigned one. bounds is localBounds placed by the transform
-    /// (position, |lossyScale|, rotation ignored).
+    /// Unity does). bounds is localBounds placed by the transform (position, |lossyScale|, rotation
+    /// ignored).
     /// </summary>
     public class Renderer : Component
     {
@@ -88,7 +88,7 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
         public int sortingOrder;
-        public virtual Bounds localBounds { get; set; }
+        public virtual Bounds localBounds { get; }
 
         public Bounds bounds
         {
@@ -99,12 +99,6 @@ namespace UnityEngine
                 Vector3 lAbs = new Vector3(Mathf.Abs(lScale.x), Mathf.Abs(lScale.y), Mathf.Abs(lScale.z));
                 return new Bounds(transform.position + Vector3.Scale(lLocal.center, lScale), Vector3.Scale(lLocal.size, lAbs));
             }
-        }
-
-        public Material sharedMaterial
-        {
-            get => _Materials.Length > 0 ? _Materials[0] : null;
-            set => _Materials = new[] { value };
         }
 
         public Material material
@@ -124,7 +118,6 @@ namespace UnityEngine
                 }
                 return lResult;
             }
-            set => _Materials = (Material[])value.Clone();
         }
 
         private Material OwnMaterial(int pIndex)
@@ -154,14 +147,10 @@ namespace UnityEngine
 
         public SpriteRenderer()
         {
-            sharedMaterial = new Material(Shader.Find("Sprites/Default")) { renderQueue = 3000 };
+            material = new Material(Shader.Find("Sprites/Default")) { renderQueue = 3000 };
         }
 
-        public override Bounds localBounds
-        {
-            get => new Bounds(Vector3.zero, size);
-            set => size = value.size;
-        }
+        public override Bounds localBounds => new Bounds(Vector3.zero, size);
     }
 
     #endregion
@@ -195,7 +184,7 @@ namespace UnityEngine
 
     #region SkinnedMeshRenderer
 
-    /// <summary>No mesh here: localBounds stays empty unless set, so bounds is a point at the transform.</summary>
+    /// <summary>No mesh here: localBounds stays empty, so bounds is a point at the transform.</summary>
     public class SkinnedMeshRenderer : Renderer
     {
     }

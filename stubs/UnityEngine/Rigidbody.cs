@@ -23,25 +23,19 @@ namespace UnityEngine
 
     /// <summary>
     /// Holds the body's settings and velocity; nothing is simulated, so the body never moves by itself.
-    /// position reads and writes the transform.
+    /// position reads the transform.
     /// </summary>
     public class Rigidbody2D : Component
     {
         public bool simulated = true;
         public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
         public Vector2 velocity;
-        public float mass = 1f;
+        public Vector2 position => transform.position;
 
-        public Vector2 position
-        {
-            get => transform.position;
-            set => transform.position = new Vector3(value.x, value.y, transform.position.z);
-        }
-
-        /// <summary>Impulse adds force / mass to the velocity; Force adds it over one fixed step.</summary>
+        /// <summary>Impulse adds the force to the velocity (a mass of 1); Force adds it over one fixed step.</summary>
         public void AddForce(Vector2 pForce, ForceMode2D pMode = ForceMode2D.Force)
         {
-            velocity += pForce / mass * (pMode == ForceMode2D.Impulse ? 1f : Time.fixedDeltaTime);
+            velocity += pForce * (pMode == ForceMode2D.Impulse ? 1f : Time.fixedDeltaTime);
         }
     }
 
