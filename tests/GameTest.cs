@@ -76,6 +76,14 @@ public abstract class GameTest : IDisposable
         return Any(pName).GetComponent<Text>().text;
     }
 
+    /// <summary>
+    /// A stored user's LevelOne record, as users.json holds it.
+    /// </summary>
+    protected static LevelStats LevelOneRecord(string pName)
+    {
+        return UserManager.GetStoredUsers().Find(pUser => pUser.username == pName).levelStats[0];
+    }
+
     protected static Vector3 PlayerPos => Player.Instance.transform.position;
 
     protected static string Mode => Player.Instance.DoAction.Method.Name;

@@ -21,11 +21,6 @@ public class LevelOneTests : GameTest
         Do("type UsernameField " + pName, "click Login", "click Play", "click Level1", "frames 2");
     }
 
-    private static LevelStats LevelOneRecord(string pName)
-    {
-        return UserManager.GetStoredUsers().Find(pUser => pUser.username == pName).levelStats[0];
-    }
-
     #endregion
 
     #region Moving

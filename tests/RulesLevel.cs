@@ -167,11 +167,6 @@ public class RulesLevel : GameTest
         Assert.Equal(lScore, LevelOneRecord("bob").score);
     }
 
-    private static LevelStats LevelOneRecord(string pName)
-    {
-        return UserManager.GetStoredUsers().Find(pUser => pUser.username == pName).levelStats[0];
-    }
-
     #endregion
 
     #region Platforms
