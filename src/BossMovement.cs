@@ -513,10 +513,9 @@ public class BossMovement : Singleton<BossMovement>
         float lDuration = 2.5f;
         float t = 0f;
 
-        while (t < lDuration)
+        while (t < 1f)
         {
-            // t is divided by lDuration here and also compared against lDuration. It reaches 1
-            // after 2.5 s, but the loop runs until t reaches 2.5, about 6.25 s.
+            // t is the share of lDuration gone, so the glide ends at 1 after 2.5 s.
             t += Time.unscaledDeltaTime * _movementTimeScale / lDuration;
             transform.position = Vector3.Lerp(lStartPos, lTargetPos, t);
             transform.rotation = Quaternion.Slerp(lStartRot, lTargetRotation, t);

@@ -106,7 +106,9 @@ public class Checkpoint : MonoBehaviour
             RuntimeManager.StudioSystem.setParameterByName(SoundManager.Instance
                 .ParamaterRefLevelTwoMusic, 3f);
         }
-        SoundManager.Instance.PlayOneShot(SoundManager.Instance.checkpointActivate, this.transform.position, 1);
+        // Contact goes on for several steps, so only the step that makes it the last one plays.
+        if (isSound && !lAlreadyVisited)
+            SoundManager.Instance.PlayOneShot(SoundManager.Instance.checkpointActivate, this.transform.position, 1);
     }
         
     private IEnumerator MoveBossDoor()

@@ -160,9 +160,13 @@ public class Collectible : MonoBehaviour
 
         yield return new WaitForSecondsRealtime(pTimeStopDuration);
 
-         // Restores 1x time and the 0.02 s step as fixed values, not whatever was set before.
-         Time.timeScale = 1f;
-         Time.fixedDeltaTime = 0.02f;
+         // Restores 1x time and the 0.02 s step as fixed values, not whatever was set before,
+         // unless a death meanwhile stopped time: its own coroutine gives time back.
+         if (!Singleton<Managers.GameManager>.Instance.isDead)
+         {
+             Time.timeScale = 1f;
+             Time.fixedDeltaTime = 0.02f;
+         }
          Singleton<Player>.Instance.OnSlowMotionEnd?.Invoke();
          Singleton<Managers.GameManager>.Instance.OnSlowMoBoss?.Invoke();
          _OnlyOneSlowMo = false;

@@ -29,6 +29,16 @@ public class CollectibleContainer : Singleton<CollectibleContainer>
         PersistentSingleton<EventManager>.Instance.AddListener(EventType.OnRespawn, OnCheckpointRespawn);
     }
 
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        if (PersistentSingleton<EventManager>.Instance != null)
+        {
+            PersistentSingleton<EventManager>.Instance.RemoveListener(EventType.OnCheckpointReached, OnNewCheckpointReached);
+            PersistentSingleton<EventManager>.Instance.RemoveListener(EventType.OnRespawn, OnCheckpointRespawn);
+        }
+    }
+
     public List<bool> GetCollectiblesStatus()
     {
         List<bool> checkpointsStatus = new List<bool>();

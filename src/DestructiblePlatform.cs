@@ -176,10 +176,11 @@ public class DestructiblePlatform : MonoBehaviour
             _PhysicDestroyablePlatform.gameObject.SetActive(false);
         }
 
-        // Clearing here allows the next break cycle to begin.
+        // Clearing here allows the next break cycle to begin. Spikes come back only with the
+        // platform.
         _AutoBreaking = false;
         _IsBreaking = false;
-        CheckForSpikes(true);
+        if (_PlatformWillReassemble) CheckForSpikes(true);
     }
 
     private IEnumerator MovePlatformPart(Transform pPart, Vector2 pTargetPosition)

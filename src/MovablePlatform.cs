@@ -82,12 +82,12 @@ public class MovablePlatform : MonoBehaviour
         // position is captured again afterwards.
         initialPosition = transform.position;
         LastPosition = transform.position;
-        if (ShouldWaitOnStart)
+        if (ShouldWaitOnStart && !ShouldWaitPlayer)
         {
             StartCoroutine(WaitBeforeMove(TimeBeforeLaunch));
         }
 
-        EventManager.Instance.AddListener(EventType.OnRespawn, ()=>OnPlayerDeath());
+        EventManager.Instance.AddListener(EventType.OnRespawn, OnPlayerDeath);
     }
 
     void Update()
@@ -263,6 +263,7 @@ public class MovablePlatform : MonoBehaviour
 
     private void OnDestroy()
     {
+        if (EventManager.Instance != null) EventManager.Instance.RemoveListener(EventType.OnRespawn, OnPlayerDeath);
         if (Managers.GameManager.Instance is null) return;
         Managers.GameManager.Instance.OnSlowMoBoss -= ON_BossSlowMo;
     }

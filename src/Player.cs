@@ -43,6 +43,8 @@ public class Player : BelveNo.Utils.Singleton<Player>
 
     private float _CoyoteTimer = 0f;
     private float _JumpBufferTimer = 0f;
+    private bool _IsJumpKeyDown;
+    private bool _IsStepRun;
 
     protected override void Awake()
     {
@@ -57,13 +59,19 @@ public class Player : BelveNo.Utils.Singleton<Player>
     }
     void Update()
     {
+        // A press on a rendered frame that ran no physics step is kept for the next step, which
+        // would miss the key-down; one while time is stopped is dropped.
+        if (Input.GetKeyDown(KeyCode.Space) && !_IsStepRun && Time.timeScale > 0) _IsJumpKeyDown = true;
+        _IsStepRun = false;
     }
     void FixedUpdate()
     {
-        // While input is blocked, no movement or state update runs at all.
-        if (!Managers.GameManager.Instance.isInputAllowed) { return; }
+        _IsStepRun = true;
+        // While input is blocked, no movement or state update runs at all, and a kept press is dropped.
+        if (!Managers.GameManager.Instance.isInputAllowed) { _IsJumpKeyDown = false; return; }
         inputValue = new(Input.GetAxis("Horizontal"), Input.GetAxis("Vertical"));
         JumpInput();
+        _IsJumpKeyDown = false;
         // The keyboard horizontal axis is overwritten here, so horizontal movement always comes
         // from the Android joystick value.
         inputValue.x = currentAndroidHandler.joystickInput;
@@ -218,9 +226,9 @@ public class Player : BelveNo.Utils.Singleton<Player>
         {
             wallJumpFromFloorTimer -= Time.deltaTime;
         }
-        // Once vertical speed turns negative the jump becomes a fall; in inverse gravity a
-        // positive speed means falling too.
-        if (Mathf.Sign(velocity.y) == -1)
+        // The jump becomes a fall once vertical speed turns negative, or positive in inverse
+        // gravity, where a jump's speed starts negative.
+        if (Mathf.Sign(velocity.y) == -1 && PlayerGravityModeRef.CurrentGravity == PlayerGravityMode.GravityState.Normal)
         {
             SetModeFalling();
         }
@@ -310,7 +318,7 @@ public class Player : BelveNo.Utils.Singleton<Player>
         _JumpBufferTimer -= Time.deltaTime;
         // A buffered press made in the air fires on the first grounded step while the buffer timer
         // is still positive.
-        if (Input.GetKeyDown(KeyCode.Space) || currentAndroidHandler.isJumpButtonJustPressed || (_PlayerCollision.IsGrounded && _JumpBufferTimer > 0))
+        if (Input.GetKeyDown(KeyCode.Space) || _IsJumpKeyDown || currentAndroidHandler.isJumpButtonJustPressed || (_PlayerCollision.IsGrounded && _JumpBufferTimer > 0))
         {
             if (jumpCount < Config.JumpMax)
             {

@@ -28,6 +28,11 @@ public class PlayerAnimator : MonoBehaviour
                 ChangeAnimationState("PlayerFallingAnimation");
             }
         }
+        else if (currentState == "PlayerPrisonerAnimation")
+        {
+            // Timed as the kill clip, so falling, idle or run may replace it after _KillTime.
+            _ElapsedTime += Time.deltaTime;
+        }
     }
     public static void ChangeAnimationState(string pNewState)
     {
@@ -94,5 +99,11 @@ public class PlayerAnimator : MonoBehaviour
         _ElapsedTime = 0f;
         animator.Play("PlayerIdleAnimation");
         currentState = "PlayerIdleAnimation";
+    }
+
+    private void OnDestroy()
+    {
+        Player.OnFloorTouched -= OnFloorTouched;
+        Player.OnRoofTouched -= OnRoofTouched;
     }
 }

@@ -211,8 +211,8 @@ public class PlayerMove : MonoBehaviour
     /// </summary>
     private void SlopeHandler(float pMoveDistance)
     {
-        // Always casts downward in world space, even when gravity is inverted.
-        var lHit = Physics2D.Raycast(_PlayerCollision.Feet.position, -Vector2.up, Mathf.Infinity, (int)_PlayerCollision.groundLayers);
+        // Casts toward the ground of the current gravity, down or up, as SlopeAngle does.
+        var lHit = Physics2D.Raycast(_PlayerCollision.Feet.position, (int)_PlayerGravityMode.CurrentGravity == 0 ? -Vector2.up : Vector2.up, Mathf.Infinity, (int)_PlayerCollision.groundLayers);
         var lYMove = Mathf.Sin(_PlayerCollision.SlopeAngle * Mathf.Deg2Rad) * pMoveDistance;
 
         if (Mathf.Sign(transform.localScale.x) != Mathf.Sign(lHit.normal.x))

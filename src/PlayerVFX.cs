@@ -98,10 +98,7 @@ public class PlayerVFX : MonoBehaviour
             ON_GravityChange(_EndRadius, _StartRadius, _TransitionDuration);
         });
 
-        PersistentSingleton<EventManager>.Instance.AddListener(EventType.OnRespawn, new UnityEngine.Events.UnityAction(() =>
-        {
-            ON_PlayerRespawn();
-        }));
+        PersistentSingleton<EventManager>.Instance.AddListener(EventType.OnRespawn, ON_PlayerRespawn);
     }
     private void OnDestroy()
     {
@@ -151,10 +148,7 @@ public class PlayerVFX : MonoBehaviour
 
         if (PersistentSingleton<EventManager>.Instance is not null)
         {
-            PersistentSingleton<EventManager>.Instance.RemoveListener(EventType.OnRespawn, new UnityEngine.Events.UnityAction(() =>
-            {
-                ON_PlayerRespawn();
-            }));
+            PersistentSingleton<EventManager>.Instance.RemoveListener(EventType.OnRespawn, ON_PlayerRespawn);
         }
     }
     private void ON_PlayerRespawn()
@@ -263,9 +257,13 @@ public class PlayerVFX : MonoBehaviour
         // Real-time wait, because scaled time runs at the reduced rate.
         yield return new WaitForSecondsRealtime(pSlowMoDuration);
 
-        Time.timeScale = 1f;
+        // A death meanwhile keeps its time stop, and its own coroutine gives time back.
+        if (!_IsDeathPlayed)
+        {
+            Time.timeScale = 1f;
 
-        Time.fixedDeltaTime = 0.02f;
+            Time.fixedDeltaTime = 0.02f;
+        }
 
         Singleton<CameraManager>.Instance.LaunchZoomLerp(CameraManager.ELerpType.Default, pAdjustedZoomDuration, Singleton<CameraManager>.Instance.StartZoom);
     }

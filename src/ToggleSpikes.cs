@@ -44,18 +44,23 @@ public class ToggleSpikes : MonoBehaviour
         {
             PersistentSingleton<EventManager>.Instance.AddListener(
                 EventType.OnDoubleJump,
-                () =>
-                {
-                    StartToggleCoroutine();
-                }
+                StartToggleCoroutine
             );
+        }
+    }
+
+    private void OnDestroy()
+    {
+        if (PersistentSingleton<EventManager>.Instance != null)
+        {
+            PersistentSingleton<EventManager>.Instance.RemoveListener(EventType.OnDoubleJump, StartToggleCoroutine);
         }
     }
 
     public void StartToggleCoroutine()
     {
         // Inactive spikes, such as those hidden by a broken platform, ignore toggles.
-        if (!gameObject.GetComponent<BoxCollider2D>().gameObject.activeSelf)
+        if (!gameObject.GetComponent<BoxCollider2D>().gameObject.activeInHierarchy)
         {
             return;
         }

@@ -72,6 +72,12 @@ public class LevelOneTests : GameTest
         Assert.Equal(lY - 0.4f, PlayerPos.y, 2);
         Do("press Space", "frames 10");
         Assert.True(PlayerPos.x > -7.5f, "pushed off the wall to " + PlayerPos.x);
+
+        // A press on a frame that runs no physics step, as at a high frame rate, still jumps.
+        Load("LevelOne");
+        Time.fixedDeltaTime = 0.04f;
+        Do("press Space", "frames 2");
+        Assert.Equal(1, Player.Instance.jumpCount);
     }
 
     #endregion
@@ -256,6 +262,12 @@ public class LevelOneTests : GameTest
     [Fact]
     public void Job16_WaitingPlatformStartsWhenStoodOn_CarriesThePlayer_AndResetsOnRespawn()
     {
+        // Set to wait on start as well, it still waits for the player past the launch delay.
+        Engine.LoadSceneNow("LevelOne");
+        Scenes.Set(Any("MovingPlatform").GetComponent<MovablePlatform>(), "ShouldWaitOnStart", true);
+        Do("frames 150");
+        Assert.Equal(38f, Any("MovingPlatform").transform.position.x);
+
         Load("LevelOne");
         Transform lPlatform = Any("MovingPlatform").transform;
         Vector3 lCircular = Any("CircularPlatform").transform.position;
@@ -298,6 +310,14 @@ public class LevelOneTests : GameTest
         Assert.False(Shown("BreakablePlatformParts"));
         Assert.True(Shown("BreakablePlatformSpike"));
         Assert.True(Shown("BreakablePlatformSpikeBase"));
+
+        // One that does not come back keeps its spike hidden.
+        Load("LevelOne");
+        Scenes.Set(Any("BreakablePlatform").GetComponent<DestructiblePlatform>(), "_PlatformWillReassemble", false);
+        PutPlayer(58f, 2.5f);
+        Do("frames 100");
+        Assert.False(Shown("BreakablePlatformSolid"));
+        Assert.False(Shown("BreakablePlatformSpike"));
     }
 
     [Fact]
@@ -424,7 +444,9 @@ public class LevelOneTests : GameTest
 
         Do("frames 28");
         Assert.True(lLoop.color.a > 0.95f);
-        Assert.DoesNotContain(Engine.SceneObjects, pObject => pObject.name.StartsWith("FadeDestroy"));
+        // The faded objects go; the tool's own object, their parent, stays.
+        Assert.DoesNotContain(Engine.SceneObjects, pObject => pObject.name.StartsWith("FadeDestroy") && pObject.name != "FadeDestroy");
+        Assert.True(Shown("FadeDestroy"));
         Do("frames 24");
         Assert.Equal(0.5f, lLoop.color.a, 2);
         Assert.False(Shown("FadeHideSprite"));

@@ -76,9 +76,16 @@ public class RulesLevel : GameTest
     #region Kill animation
 
     [Fact]
-    public void KillAnimationHoldsAFifthOfASecondAgainstFallIdleAndRun()
+    public void KillAndPrisonerAnimationsHoldAFifthOfASecondAgainstFallIdleAndRun()
     {
         Load("LevelOne");
+        // The prisoner clip holds a fifth of a second as the kill clip does, then gives way to idle.
+        PlayerAnimator.ChangeAnimationState("PlayerPrisonerAnimation");
+        PlayerAnimator.ChangeAnimationState("PlayerIdleAnimation");
+        Assert.Equal("PlayerPrisonerAnimation", PlayerAnimator.currentState);
+        Do("frames 15");
+        Assert.Equal("PlayerIdleAnimation", PlayerAnimator.currentState);
+
         Do("press E", "frames 5");
         PlayerAnimator.ChangeAnimationState("PlayerIdleAnimation");
         PlayerAnimator.ChangeAnimationState("PlayerRunAnimation");

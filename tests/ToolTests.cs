@@ -73,5 +73,11 @@ public class ToolTests : GameTest
         Bounds lBounds = lBox.bounds;
         Assert.True(UtilsCollision.IsPointInsideCollider(new Vector3(0.5f, 0.5f, 0f), lBox, ref lBounds));
         Assert.False(UtilsCollision.IsPointInsideCollider(new Vector3(1.5f, 0f, 0f), lBox, ref lBounds));
+        // Farther than the box's diagonal, or behind another box, a point is outside all the same.
+        Assert.False(UtilsCollision.IsPointInsideCollider(new Vector3(10f, 0.5f, 0f), lBox, ref lBounds));
+        GameObject lBlocker = new GameObject("Blocker");
+        lBlocker.transform.position = new Vector3(2f, 0f, 0f);
+        lBlocker.AddComponent<BoxCollider>();
+        Assert.False(UtilsCollision.IsPointInsideCollider(new Vector3(3f, 0f, 0f), lBox, ref lBounds));
     }
 }

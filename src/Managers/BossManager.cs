@@ -84,7 +84,7 @@ namespace Managers
         private void Start()
         {
             Player.Instance.OnPlayerDead += PLayerDead;
-            EventManager.Instance.AddListener(EventType.OnRespawn, () => { PlayerRespawned(); });
+            EventManager.Instance.AddListener(EventType.OnRespawn, PlayerRespawned);
         }
 
         public void StartFight()
@@ -549,7 +549,7 @@ namespace Managers
         }
 
         /// <summary>
-        /// Unsubscribes so a destroyed manager is not called when the player dies.
+        /// Unsubscribes so a destroyed manager is not called when the player dies or respawns.
         /// </summary>
         protected override void OnDestroy()
         {
@@ -557,6 +557,10 @@ namespace Managers
             if (Player.Instance != null)
             {
                 Player.Instance.OnPlayerDead -= PLayerDead;
+            }
+            if (EventManager.Instance != null)
+            {
+                EventManager.Instance.RemoveListener(EventType.OnRespawn, PlayerRespawned);
             }
         }
     }

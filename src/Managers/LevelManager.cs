@@ -36,13 +36,16 @@ namespace Managers
                 _LevelIndex = 0;
             else
                 _LevelIndex = 1;
-            // Each call adds its listeners again, so loading levels several times saves the
-            // records several times per event.
-            EventManager.Instance.AddListener(EventType.OnCheckpointReached, () => OnCheckpointReached());
+            // Each listener is removed before it is added, so loading levels several times keeps
+            // one of each.
+            EventManager.Instance.RemoveListener(EventType.OnCheckpointReached, OnCheckpointReached);
+            EventManager.Instance.AddListener(EventType.OnCheckpointReached, OnCheckpointReached);
             // OnWin triggers a full record save, the same as a checkpoint, then OnWin clears the
             // saved checkpoint.
-            EventManager.Instance.AddListener(EventType.OnWin, () => OnCheckpointReached());
-            EventManager.Instance.AddListener(EventType.OnWin, () => OnWin());
+            EventManager.Instance.RemoveListener(EventType.OnWin, OnCheckpointReached);
+            EventManager.Instance.AddListener(EventType.OnWin, OnCheckpointReached);
+            EventManager.Instance.RemoveListener(EventType.OnWin, OnWin);
+            EventManager.Instance.AddListener(EventType.OnWin, OnWin);
             // Collectibles and checkpoint come from saved data, so they must be read after
             // _LevelIndex is set above.
             collectibles = UserManager.GetLevelCollectibles(_LevelIndex);

@@ -1,4 +1,4 @@
-// Stand-in for Unity's 3D physics queries and colliders, written for this project from Unity's documented behaviour; not the real library.
+// Stand-in for Unity's 3D colliders and their ray query, written for this project from Unity's documented behaviour; not the real library.
 
 namespace UnityEngine
 {
@@ -23,12 +23,19 @@ namespace UnityEngine
 
     #region Colliders
 
-    /// <summary>Base of the 3D colliders. Only box colliders take part in queries.</summary>
+    /// <summary>Base of the 3D colliders. Only box colliders can be hit.</summary>
     public class Collider : Component
     {
         public bool enabled = true;
 
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
+
+        /// <summary>A ray against this collider alone. As in Unity, a ray that starts inside it does not hit it.</summary>
+        public virtual bool Raycast(Ray pRay, out RaycastHit pHit, float pMaxDistance)
+        {
+            pHit = default;
+            return false;
+        }
     }
 
     /// <summary>Axis-aligned box collider: size × |lossyScale| around the scaled centre, rotation ignored.</summary>
@@ -46,6 +53,21 @@ namespace UnityEngine
                 return new Bounds(transform.position + Vector3.Scale(center, lScale), Vector3.Scale(size, lAbs));
             }
         }
+
+        public override bool Raycast(Ray pRay, out RaycastHit pHit, float pMaxDistance)
+        {
+            pHit = default;
+            Bounds lBox = bounds;
+            if (!enabled || !BoxSweep.Sweep(3, pRay.origin, Vector3.zero, pRay.direction, lBox.center, lBox.extents, out float lEnter, out int lAxis)
+                || lEnter < 0f || lEnter > pMaxDistance)
+            {
+                return false;
+            }
+            Vector3 lNormal = Vector3.zero;
+            lNormal[lAxis] = -Mathf.Sign(pRay.direction[lAxis]);
+            pHit = new RaycastHit { collider = this, point = pRay.GetPoint(lEnter), normal = lNormal, distance = lEnter };
+            return true;
+        }
     }
 
     /// <summary>Result of a 3D cast.</summary>
@@ -55,40 +77,6 @@ namespace UnityEngine
         public Vector3 point;
         public Vector3 normal;
         public float distance;
-    }
-
-    #endregion
-
-    #region Physics
-
-    /// <summary>3D ray queries over active, enabled BoxColliders. As in Unity, a collider holding the origin is not hit.</summary>
-    public static class Physics
-    {
-        public const int DefaultRaycastLayers = ~(1 << 2);
-
-        public static bool Raycast(Ray pRay, out RaycastHit pHit, float pMaxDistance = Mathf.Infinity, int pLayerMask = DefaultRaycastLayers)
-        {
-            pHit = default;
-            float lBest = float.PositiveInfinity;
-            foreach (BoxCollider lCollider in Object.FindObjectsOfType<BoxCollider>())
-            {
-                if (!lCollider.enabled || (pLayerMask & (1 << lCollider.gameObject.layer)) == 0)
-                {
-                    continue;
-                }
-                Bounds lBox = lCollider.bounds;
-                if (!BoxSweep.Sweep(3, pRay.origin, Vector3.zero, pRay.direction, lBox.center, lBox.extents, out float lEnter, out int lAxis)
-                    || lEnter < 0f || lEnter > pMaxDistance || lEnter >= lBest)
-                {
-                    continue;
-                }
-                lBest = lEnter;
-                Vector3 lNormal = Vector3.zero;
-                lNormal[lAxis] = -Mathf.Sign(pRay.direction[lAxis]);
-                pHit = new RaycastHit { collider = lCollider, point = pRay.GetPoint(lEnter), normal = lNormal, distance = lEnter };
-            }
-            return pHit.collider != null;
-        }
     }
 
     #endregion

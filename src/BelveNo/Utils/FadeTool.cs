@@ -193,13 +193,12 @@ namespace BelveNo.Utils
             } while (_Looping);
 
 
-            // Destroy wins over deactivate. Each renderer's parent object is destroyed, so every
-            // renderer needs a parent transform.
+            // Destroy wins over deactivate. Each renderer's and image's own object is destroyed.
             if (_DestroyOnFinish)
             {
                 for (int i = 0; i < _ObjToFade.Count; i++)
                 {
-                    Destroy(_ObjToFade[i].transform.parent.gameObject);
+                    Destroy(_ObjToFade[i].gameObject);
                 }
                 for (int i = 0; i < _ImagesToFade.Count; i++)
                 {

@@ -84,18 +84,17 @@ namespace BelveNo.Utils
         /// </summary>
         public static bool IsPointInsideCollider(Vector3 pPoint, Collider pCollider, ref Bounds pColliderBounds)
         {
-            float myMaxDistance = pColliderBounds.size.magnitude;
+            float myMaxDistance = Vector3.Distance(pPoint, pCollider.transform.position);
 
-            // Physics.Raycast does not report a collider the ray starts inside, so a hit on
-            // pCollider means the point is outside it.
-            if (Physics.Raycast(new Ray(pPoint, pCollider.transform.position - pPoint), out RaycastHit hit, myMaxDistance)
+            // Collider.Raycast tests pCollider alone and does not report it when the ray starts
+            // inside, so a hit on the way to its centre means the point is outside it.
+            if (pCollider.Raycast(new Ray(pPoint, pCollider.transform.position - pPoint), out RaycastHit hit, myMaxDistance)
                 &&
                 hit.collider == pCollider)
             {
                 return false;
             }
 
-            // Any other result counts as inside, including when a different collider is hit first.
             return true;
         }
     }
