@@ -49,6 +49,8 @@ public class Checkpoint : MonoBehaviour
         if (UserManager.IsUserConnected() && LevelManager.checkpoints.Count > 0)
         {
             VisitedCheckpoint = LevelManager.checkpoints[index];
+            // The saved checkpoint is the last one, as the last-checkpoint respawn expects.
+            LastCheckpoint = transform.position == LevelManager.lastCheckpoint;
         }
         if (_IsBossDoor && !ReferenceEquals(_BossDoor, null))
         {

@@ -162,6 +162,10 @@ public class RulesLevel : GameTest
         Assert.Equal(new Vector3(108f, 1.5f, 0f), Player.Instance.transform.position);
         Assert.True(Any("Checkpoint1").GetComponent<Checkpoint>().VisitedCheckpoint);
         Assert.Equal(1, LevelOneRecord("ann").coins);
+        // A death before touching any checkpoint this run goes back to the saved one.
+        PutPlayer(19.2f);
+        Engine.Step(70);
+        Assert.Equal(new Vector3(108f, 1.5f, 0f), Player.Instance.transform.position);
 
         Do("click PauseButton", "click Home", "frames 1", "click Disconnect", "type UsernameField bob", "click Login", "click Play", "click Level1", "frames 1");
         Assert.True(Any("SuperCoin").activeSelf);
