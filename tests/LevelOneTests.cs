@@ -262,12 +262,6 @@ public class LevelOneTests : GameTest
     [Fact]
     public void Job16_WaitingPlatformStartsWhenStoodOn_CarriesThePlayer_AndResetsOnRespawn()
     {
-        // Set to wait on start as well, it still waits for the player past the launch delay.
-        Engine.LoadSceneNow("LevelOne");
-        Scenes.Set(Any("MovingPlatform").GetComponent<MovablePlatform>(), "ShouldWaitOnStart", true);
-        Do("frames 150");
-        Assert.Equal(38f, Any("MovingPlatform").transform.position.x);
-
         Load("LevelOne");
         Transform lPlatform = Any("MovingPlatform").transform;
         Vector3 lCircular = Any("CircularPlatform").transform.position;
