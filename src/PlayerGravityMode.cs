@@ -3,8 +3,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Owns the gravity direction and mirrors the sprite vertically to match it; Normal is enum value
-/// 0, which the other scripts test with an int cast.
+/// Owns the gravity direction and mirrors the sprite vertically to match it.
 /// </summary>
 public class PlayerGravityMode : MonoBehaviour
 {
@@ -49,11 +48,11 @@ public class PlayerGravityMode : MonoBehaviour
 
             // The flip is applied at once here, while the inverse flip waits for the kill
             // animation to end.
-            transform.localScale = new Vector3(transform.localScale.x, ((int)CurrentGravity == 0 ? 1 : -1) * Mathf.Abs(transform.localScale.y), transform.localScale.z);
+            transform.localScale = new Vector3(transform.localScale.x, (CurrentGravity == GravityState.Normal ? 1 : -1) * Mathf.Abs(transform.localScale.y), transform.localScale.z);
         }
         else
         {
-            if ((int)CurrentGravity == 0)
+            if (CurrentGravity == GravityState.Normal)
             {
                 OnGravityInverse?.Invoke();
 
@@ -72,7 +71,7 @@ public class PlayerGravityMode : MonoBehaviour
     /// </summary>
     private void OnKillAnimEnd()
     {
-        transform.localScale = new Vector3(transform.localScale.x, ((int)CurrentGravity == 0 ? 1 : -1) * Mathf.Abs(transform.localScale.y), transform.localScale.z);
+        transform.localScale = new Vector3(transform.localScale.x, (CurrentGravity == GravityState.Normal ? 1 : -1) * Mathf.Abs(transform.localScale.y), transform.localScale.z);
     }
 
     /// <summary>
@@ -83,7 +82,7 @@ public class PlayerGravityMode : MonoBehaviour
     {
         CurrentGravity = GravityState.Normal;
 
-        transform.localScale = new Vector3(transform.localScale.x, ((int)CurrentGravity == 0 ? 1 : -1) * Mathf.Abs(transform.localScale.y), transform.localScale.z);
+        transform.localScale = new Vector3(transform.localScale.x, (CurrentGravity == GravityState.Normal ? 1 : -1) * Mathf.Abs(transform.localScale.y), transform.localScale.z);
 
         Singleton<Vignette>.Instance.radius = 1;
 

@@ -167,7 +167,7 @@ public class PlayerMove : MonoBehaviour
     public void VerticalMove(float pGravity)
     {
         float lGravityMultiplier = _Player.Config.GravityMultiplier;
-        float lGravityDirection = (int)_PlayerGravityMode.CurrentGravity == 0 ? 1f : -1f;
+        float lGravityDirection = _PlayerGravityMode.CurrentGravity == PlayerGravityMode.GravityState.Normal ? 1f : -1f;
 
         // Once the jump is released, the held multiplier is lost until something clears
         // isNotPressingJump, so pressing again mid-air does not restore the floaty gravity.
@@ -183,7 +183,7 @@ public class PlayerMove : MonoBehaviour
         _Player.velocity.y -= lGravityDirection * pGravity * lGravityMultiplier * Time.deltaTime;
 
         // Hitting a ceiling cancels only upward motion, mirrored when inverted.
-        if ((int)_PlayerGravityMode.CurrentGravity == 0 && _PlayerCollision.IsCollisionInDirectionWithTag("Ceil", _PlayerCollision.platformLayer, Vector2.up))
+        if (_PlayerGravityMode.CurrentGravity == PlayerGravityMode.GravityState.Normal && _PlayerCollision.IsCollisionInDirectionWithTag("Ceil", _PlayerCollision.platformLayer, Vector2.up))
         {
             _Player.velocity.y = Mathf.Min(_Player.velocity.y, 0);
         }
@@ -193,7 +193,7 @@ public class PlayerMove : MonoBehaviour
         }
         else
         {
-            if ((int)_PlayerGravityMode.CurrentGravity == 0)
+            if (_PlayerGravityMode.CurrentGravity == PlayerGravityMode.GravityState.Normal)
             {
                 _Player.velocity.y = Mathf.Max(_Player.velocity.y, -_Player.Config.MaxGravity);
             }
@@ -212,14 +212,14 @@ public class PlayerMove : MonoBehaviour
     private void SlopeHandler(float pMoveDistance)
     {
         // Casts toward the ground of the current gravity, down or up, as SlopeAngle does.
-        var lHit = Physics2D.Raycast(_PlayerCollision.Feet.position, (int)_PlayerGravityMode.CurrentGravity == 0 ? -Vector2.up : Vector2.up, Mathf.Infinity, (int)_PlayerCollision.groundLayers);
+        var lHit = Physics2D.Raycast(_PlayerCollision.Feet.position, _PlayerGravityMode.CurrentGravity == PlayerGravityMode.GravityState.Normal ? -Vector2.up : Vector2.up, Mathf.Infinity, _PlayerCollision.groundLayers);
         var lYMove = Mathf.Sin(_PlayerCollision.SlopeAngle * Mathf.Deg2Rad) * pMoveDistance;
 
         if (Mathf.Sign(transform.localScale.x) != Mathf.Sign(lHit.normal.x))
         {
             if (_Player.velocity.y <= lYMove)
             {
-                _Player.velocity.y = (int)_PlayerGravityMode.CurrentGravity == 0 ? lYMove : -lYMove;
+                _Player.velocity.y = _PlayerGravityMode.CurrentGravity == PlayerGravityMode.GravityState.Normal ? lYMove : -lYMove;
                 // Horizontal part derived from the vertical one: y / tan(angle), signed by input.
                 _Player.velocity.x = _Player.velocity.y / Mathf.Tan(_PlayerCollision.SlopeAngle * Mathf.Deg2Rad) * Mathf.Sign(_Player.inputValue.x);
             }
@@ -231,7 +231,7 @@ public class PlayerMove : MonoBehaviour
             if (lHit.distance - _PlayerCollision.ScaledBoxSize.x <= Mathf.Tan(_PlayerCollision.SlopeAngle * Mathf.Deg2Rad) * pMoveDistance)
             {
                 _Player.velocity.x = Mathf.Cos(_PlayerCollision.SlopeAngle * Mathf.Deg2Rad) * pMoveDistance * Mathf.Sign(_Player.inputValue.x);
-                _Player.velocity.y = (int)_PlayerGravityMode.CurrentGravity == 0 ? -lYMove : lYMove;
+                _Player.velocity.y = _PlayerGravityMode.CurrentGravity == PlayerGravityMode.GravityState.Normal ? -lYMove : lYMove;
             }
         }
     }

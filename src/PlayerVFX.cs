@@ -236,7 +236,7 @@ public class PlayerVFX : MonoBehaviour
         _SacrificeCoroutine = null;
 
         // Particles reflect the gravity state when the transition ends, not when it started.
-        if ((int)_Player.PlayerGravityModeRef.CurrentGravity == 0)
+        if (_Player.PlayerGravityModeRef.CurrentGravity == PlayerGravityMode.GravityState.Normal)
         {
             _GravityModeParticles.Stop();
         }
