@@ -41,14 +41,14 @@ public class CollectibleContainer : Singleton<CollectibleContainer>
 
     public List<bool> GetCollectiblesStatus()
     {
-        List<bool> checkpointsStatus = new List<bool>();
+        List<bool> collectiblesStatus = new List<bool>();
 
-        for (int i = 0, checkpointsCount = collectibles.Count; i < checkpointsCount; i++)
+        for (int i = 0, collectiblesCount = collectibles.Count; i < collectiblesCount; i++)
         {
-            checkpointsStatus.Add(collectibles[i].isCollected);
+            collectiblesStatus.Add(collectibles[i].isCollected);
         }
 
-        return checkpointsStatus;
+        return collectiblesStatus;
     }
 
     /// <summary>

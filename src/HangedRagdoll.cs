@@ -123,16 +123,16 @@ public class HangedRagdoll : MonoBehaviour
     /// List A is hidden first and the chosen pack then shown, so for the A option A stays visible;
     /// B and C are not hidden here.
     /// </summary>
-    void ChangeAssets(List<GameObject> pAssetsPackInt)
+    void ChangeAssets(List<GameObject> pAssetsPack)
     {
         for (int i = 0; i < _AssetsListA.Count; i++)
         {
             _AssetsListA[i].SetActive(false);
         }
 
-        for (int i = 0; i < pAssetsPackInt.Count; i++)
+        for (int i = 0; i < pAssetsPack.Count; i++)
         {
-            pAssetsPackInt[i].SetActive(true);
+            pAssetsPack[i].SetActive(true);
         }
     }
 

@@ -122,14 +122,14 @@ public class MovingHangedRagdoll : MonoBehaviour
         _EndPoint.localPosition = new Vector2(pXOffset, 2);
 
         // Get components
-        Rigidbody2D _EndPointRb = _EndPoint.GetComponent<Rigidbody2D>();
-        HingeJoint2D _EndPointHj = _EndPoint.GetComponent<HingeJoint2D>();
-        FixedJoint2D _EndPointFj = _EndPoint.GetComponent<FixedJoint2D>();
+        Rigidbody2D wEndPointRb = _EndPoint.GetComponent<Rigidbody2D>();
+        HingeJoint2D wEndPointHj = _EndPoint.GetComponent<HingeJoint2D>();
+        FixedJoint2D wEndPointFj = _EndPoint.GetComponent<FixedJoint2D>();
 
         // Apply physics on components
-        _EndPointRb.bodyType = RigidbodyType2D.Kinematic;
-        _EndPointHj.enabled = false;
-        _EndPointFj.enabled = true;
+        wEndPointRb.bodyType = RigidbodyType2D.Kinematic;
+        wEndPointHj.enabled = false;
+        wEndPointFj.enabled = true;
     }
 
     private void ConfigureLegs()
@@ -142,11 +142,11 @@ public class MovingHangedRagdoll : MonoBehaviour
         // Flips the whole body upside down so it hangs by the legs.
         _EndPoint.parent.localEulerAngles = Vector3.forward * 180;
 
-        Rigidbody2D _EndPointRb =  _LegsTrans.GetComponent<Rigidbody2D>();
-        FixedJoint2D _EndPointParentFj = _LegsTrans.GetComponent<FixedJoint2D>();
+        Rigidbody2D wEndPointRb =  _LegsTrans.GetComponent<Rigidbody2D>();
+        FixedJoint2D wEndPointParentFj = _LegsTrans.GetComponent<FixedJoint2D>();
 
-        _EndPointRb.bodyType = RigidbodyType2D.Kinematic;
-        _EndPointParentFj.enabled = true;
+        wEndPointRb.bodyType = RigidbodyType2D.Kinematic;
+        wEndPointParentFj.enabled = true;
 
         // Children 1 and 2 are the two legs; 1 gets the negative x offset and positive angle, 2
         // the mirror.
@@ -160,13 +160,12 @@ public class MovingHangedRagdoll : MonoBehaviour
             wChild.localEulerAngles = Vector3.forward * wLegAngle;
 
             // Get components
-            Rigidbody2D _EndPointChildRb =  wChild.GetComponent<Rigidbody2D>();
-            HingeJoint2D _LegPartHj = wChild.GetComponent<HingeJoint2D>();
-            FixedJoint2D _EndPointChildFj = wChild.GetComponent<FixedJoint2D>();
+            Rigidbody2D wEndPointChildRb =  wChild.GetComponent<Rigidbody2D>();
+            HingeJoint2D wLegPartHj = wChild.GetComponent<HingeJoint2D>();
 
             // Apply physics on components
-            _EndPointChildRb.bodyType = RigidbodyType2D.Kinematic;
-            _LegPartHj.enabled = false;
+            wEndPointChildRb.bodyType = RigidbodyType2D.Kinematic;
+            wLegPartHj.enabled = false;
         }
     }
 
@@ -297,9 +296,9 @@ public class MovingHangedRagdoll : MonoBehaviour
         return _Rigidbody;
     }
 
-    private void DetachBodyPart(GameObject pBodypart, bool _IsRoped = false)
+    private void DetachBodyPart(GameObject pBodypart, bool pIsRoped = false)
     {
-        if (!_IsRoped)
+        if (!pIsRoped)
         {
             var wHingeJoint = pBodypart.GetComponent<HingeJoint2D>();
             // Stores the hinge and its anchor alongside each other for the detached part.

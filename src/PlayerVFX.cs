@@ -227,8 +227,8 @@ public class PlayerVFX : MonoBehaviour
         while (elapsedTime < pDuration)
         {
             elapsedTime += Time.deltaTime;
-            float pT = elapsedTime / pDuration;
-            Singleton<Vignette>.Instance.radius = Easing.EaseInCubic(pFrom, pTo, pT);
+            float t = elapsedTime / pDuration;
+            Singleton<Vignette>.Instance.radius = Easing.EaseInCubic(pFrom, pTo, t);
             yield return null;
         }
 

@@ -18,7 +18,7 @@ public class ToggleSpikes : MonoBehaviour
     private float _ElapsedTime;
     private float _ShakeSpeed = 30f;
     private float _ShakeForce = 0.1f;
-    private Vector3 _nextPos;
+    private Vector3 _NextPos;
     private Vector3 _StartPos;
     private Coroutine _CoroutineToggle;
 
@@ -80,22 +80,22 @@ public class ToggleSpikes : MonoBehaviour
         {
             if (!_IsTrigger)
             {
-                _nextPos = transform.localPosition - Vector3.up * _VerticalDistance * 2;
+                _NextPos = transform.localPosition - Vector3.up * _VerticalDistance * 2;
             }
             else
             {
-                _nextPos = transform.localPosition + Vector3.up * _VerticalDistance * 2;
+                _NextPos = transform.localPosition + Vector3.up * _VerticalDistance * 2;
             }
         }
         else
         {
             if (!_IsTrigger)
             {
-                _nextPos = transform.position - transform.up * _VerticalDistance;
+                _NextPos = transform.position - transform.up * _VerticalDistance;
             }
             else
             {
-                _nextPos = transform.position + transform.up * _VerticalDistance;
+                _NextPos = transform.position + transform.up * _VerticalDistance;
             }
         }
     }
@@ -110,23 +110,23 @@ public class ToggleSpikes : MonoBehaviour
             while (_ElapsedTime < _TravelTime)
             {
                 _ElapsedTime += Time.deltaTime;
-                transform.localPosition = Vector3.Lerp(startLocalPos, _nextPos, _ElapsedTime / _TravelTime);
+                transform.localPosition = Vector3.Lerp(startLocalPos, _NextPos, _ElapsedTime / _TravelTime);
                 yield return null;
             }
-            transform.localPosition = _nextPos;
+            transform.localPosition = _NextPos;
         }
         else
         {
-            Vector3 startLocalPos = transform.position;
+            Vector3 startPos = transform.position;
 
             _ElapsedTime = 0;
             while (_ElapsedTime < _TravelTime)
             {
                 _ElapsedTime += Time.deltaTime;
-                transform.position = Vector3.Lerp(startLocalPos, _nextPos, _ElapsedTime / _TravelTime);
+                transform.position = Vector3.Lerp(startPos, _NextPos, _ElapsedTime / _TravelTime);
                 yield return null;
             }
-            transform.position = _nextPos;
+            transform.position = _NextPos;
         }
 
         // change layer

@@ -338,43 +338,42 @@ namespace Managers
         {
             _SpikeStuck = true;
 
-            List<ToggleSpikes> _OffSpikesList = new List<ToggleSpikes>();
-            List<Vector3> _OffSpikesListPos = new List<Vector3>();
+            List<ToggleSpikes> lOffSpikesList = new List<ToggleSpikes>();
+            List<Vector3> lOffSpikesListPos = new List<Vector3>();
             // The off spikes and their positions are captured once up front, so each shake is
             // anchored to its rest position rather than drifting.
             for (int i = 0; i < _BossToggleSpikeList.Count; i++)
             {
                 if (!_BossToggleSpikeList[i]._IsTrigger)
                 {
-                    _OffSpikesList.Add(_BossToggleSpikeList[i]);
-                    _OffSpikesListPos.Add(_BossToggleSpikeList[i].transform.position);
+                    lOffSpikesList.Add(_BossToggleSpikeList[i]);
+                    lOffSpikesListPos.Add(_BossToggleSpikeList[i].transform.position);
                 }
             }
 
-            float duration = _DurationSpikeShake;
-            float _ElapsedTime = 0f;
+            float lElapsedTime = 0f;
 
-            while (_ElapsedTime < duration)
+            while (lElapsedTime < _DurationSpikeShake)
             {
-                _ElapsedTime += Time.unscaledDeltaTime;
-                for (int i = 0; i < _OffSpikesList.Count; i++)
+                lElapsedTime += Time.unscaledDeltaTime;
+                for (int i = 0; i < lOffSpikesList.Count; i++)
                 {
-                    _OffSpikesList[i].ShakeSpike(_OffSpikesListPos[i]);
+                    lOffSpikesList[i].ShakeSpike(lOffSpikesListPos[i]);
                 }
 
                 yield return null;
             }
 
-            for (int i = 0; i < _OffSpikesList.Count; i++)
+            for (int i = 0; i < lOffSpikesList.Count; i++)
             {
-                _OffSpikesList[i].StartToggleCoroutine();
+                lOffSpikesList[i].StartToggleCoroutine();
             }
 
             yield return new WaitForSecondsRealtime(_DurationAllSpikeUp);
 
-            for (int i = 0; i < _OffSpikesList.Count; i++)
+            for (int i = 0; i < lOffSpikesList.Count; i++)
             {
-                _OffSpikesList[i].StartToggleCoroutine();
+                lOffSpikesList[i].StartToggleCoroutine();
             }
 
             _SpikeStuck = false;
@@ -519,12 +518,12 @@ namespace Managers
             Vector3 lStartPos = lPillar.position;
             Vector3 lEndPos = lPillar.position + new Vector3(0, 4, 0);
 
-            float pElapsedTime = 0;
+            float lElapsedTime = 0;
 
-            while (pElapsedTime < _PillarTravelTime)
+            while (lElapsedTime < _PillarTravelTime)
             {
-                pElapsedTime += Time.unscaledDeltaTime;
-                lPillar.position = Vector3.Lerp(lStartPos, lEndPos, pElapsedTime / _PillarTravelTime);
+                lElapsedTime += Time.unscaledDeltaTime;
+                lPillar.position = Vector3.Lerp(lStartPos, lEndPos, lElapsedTime / _PillarTravelTime);
                 yield return new WaitForEndOfFrame();
             }
 

@@ -121,7 +121,7 @@ namespace Managers
 
         public IEnumerator DesimulateCloseRagdollsForAMoment(float pDuration, float pDistance)
         {
-            List<HangedRagdoll> _CloseHangedRagdollList = new List<HangedRagdoll>();
+            List<HangedRagdoll> lCloseHangedRagdollList = new List<HangedRagdoll>();
 
             // Null entries are skipped because hanging ragdolls can be destroyed while still
             // listed.
@@ -132,13 +132,13 @@ namespace Managers
 
                 if (Vector2.Distance(Player.Instance.transform.position, lPos) < pDistance)
                 {
-                    _CloseHangedRagdollList.Add(_HangedRagdollList[i]);
+                    lCloseHangedRagdollList.Add(_HangedRagdollList[i]);
                 }
             }
 
-            if (_CloseHangedRagdollList.Count == 0) yield break;
+            if (lCloseHangedRagdollList.Count == 0) yield break;
 
-            foreach (HangedRagdoll r in _CloseHangedRagdollList)
+            foreach (HangedRagdoll r in lCloseHangedRagdollList)
             {
                 if (r != null)
                 {
@@ -149,7 +149,7 @@ namespace Managers
             // Uses scaled time, unlike the other waits here, so slow motion stretches the pause.
             yield return new WaitForSeconds(pDuration);
 
-            foreach (HangedRagdoll r in _CloseHangedRagdollList)
+            foreach (HangedRagdoll r in lCloseHangedRagdollList)
             {
                 if (r != null)
                 {
