@@ -120,7 +120,7 @@ public class Collectible : MonoBehaviour
                 Singleton<BossMovement>.Instance._movementTimeScale = 1f;
                 Singleton<BossMovement>.Instance.bossAnimator.enabled = true;
                 Singleton<Managers.BossManager>.Instance.ChaseStart = true;
-                RuntimeManager.StudioSystem.setParameterByName(Singleton<SoundManager>.Instance.ParamaterBoss, (float)3);
+                RuntimeManager.StudioSystem.setParameterByName(Singleton<SoundManager>.Instance.ParamaterBoss, 3f);
 
             }
             // A slow-motion run already in progress is not restarted or stacked.

@@ -35,7 +35,7 @@ public class JoystickController : MonoBehaviour
         }
     }
 
-    private RectTransform _I;
+    private RectTransform _RectTransform;
     private Vector3 _BasePos;
     private bool _IsPressed;
     private Touch _JoyTouch;
@@ -45,14 +45,14 @@ public class JoystickController : MonoBehaviour
 
     private void Awake()
     {
-        _I = GetComponent<RectTransform>();
+        _RectTransform = GetComponent<RectTransform>();
     }
 
     private void Start()
     {
         // Cached once, and the knob springs back to this point on release even if the background
         // moves later.
-        _BasePos = (Vector3)JoystickBackground.instance.transform.position;
+        _BasePos = JoystickBackground.instance.transform.position;
     }
 
     private void Update()
@@ -101,7 +101,6 @@ public class JoystickController : MonoBehaviour
     {
         // Each axis is clamped on its own, so the knob can reach the corners of a 350-by-350
         // square around the base.
-        Vector3 joystickPos = new Vector3(Mathf.Clamp(pTouchPos.x, _BasePos.x - MAX_AMP_JOY, _BasePos.x + MAX_AMP_JOY), Mathf.Clamp(pTouchPos.y, _BasePos.y - MAX_AMP_JOY, _BasePos.y + MAX_AMP_JOY), 0);
-        return joystickPos;
+        return new Vector3(Mathf.Clamp(pTouchPos.x, _BasePos.x - MAX_AMP_JOY, _BasePos.x + MAX_AMP_JOY), Mathf.Clamp(pTouchPos.y, _BasePos.y - MAX_AMP_JOY, _BasePos.y + MAX_AMP_JOY), 0);
     }
 }

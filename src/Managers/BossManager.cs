@@ -294,7 +294,6 @@ namespace Managers
             // from where it was before the shake.
             pPlatform.rotation = startRotation;
 
-            Quaternion lStartRotation = pPlatform.rotation;
             // The end rotation is relative to the current rotation, so repeated calls keep adding
             // up (180 then 180 returns to the start).
             Quaternion lEndRotation = pPlatform.rotation * Quaternion.AngleAxis(pAngle, Vector3.forward);
@@ -305,7 +304,7 @@ namespace Managers
                 lElapsedTime += Time.unscaledDeltaTime;
 
                 pPlatform.rotation =
-                    Quaternion.Slerp(lStartRotation, lEndRotation, lElapsedTime / _DurationToRotatePlatform);
+                    Quaternion.Slerp(startRotation, lEndRotation, lElapsedTime / _DurationToRotatePlatform);
                 yield return null;
             }
 

@@ -134,7 +134,7 @@ namespace BelveNo.Utils
             yield return new WaitForSeconds(_FadePreDuration);
             CheckForAndStartCoroutine();
         }
-        System.Collections.IEnumerator Fading()
+        IEnumerator Fading()
         {
             do
             {
@@ -242,9 +242,9 @@ namespace BelveNo.Utils
 
             // Renderer.materials gives per-renderer instances, so materials shared with other
             // objects are not changed.
-            var myMaterials = pRenderer.materials;
+            var lMaterials = pRenderer.materials;
 
-            foreach (var lMat in myMaterials)
+            foreach (var lMat in lMaterials)
             {
                 if (lMat.HasProperty(_COLOR))
                 {
@@ -315,9 +315,9 @@ namespace BelveNo.Utils
                 return;
             }
 
-            var myMaterials = pRenderer.materials;
+            var lMaterials = pRenderer.materials;
 
-            foreach (var lMat in myMaterials)
+            foreach (var lMat in lMaterials)
             {
                 if (lMat.HasProperty(_COLOR))
                 {

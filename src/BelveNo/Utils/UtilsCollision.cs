@@ -71,12 +71,12 @@ namespace BelveNo.Utils
         /// </summary>
         public static float TetrahedronVolume(Vector3 pA, Vector3 pB, Vector3 pC, Vector3 pD)
         {
-            Vector3 lV321 = pA - pB;
-            Vector3 lV231 = pA - pC;
-            Vector3 lV341 = pA - pD;
+            Vector3 lBToA = pA - pB;
+            Vector3 lCToA = pA - pC;
+            Vector3 lDToA = pA - pD;
 
             // Scalar triple product over 6.
-            return Vector3.Dot(lV321, Vector3.Cross(lV231, lV341)) / 6.0f;
+            return Vector3.Dot(lBToA, Vector3.Cross(lCToA, lDToA)) / 6.0f;
         }
 
         /// <summary>
@@ -84,11 +84,11 @@ namespace BelveNo.Utils
         /// </summary>
         public static bool IsPointInsideCollider(Vector3 pPoint, Collider pCollider, ref Bounds pColliderBounds)
         {
-            float myMaxDistance = Vector3.Distance(pPoint, pCollider.transform.position);
+            float lMaxDistance = Vector3.Distance(pPoint, pCollider.transform.position);
 
             // Collider.Raycast tests pCollider alone and does not report it when the ray starts
             // inside, so a hit on the way to its centre means the point is outside it.
-            if (pCollider.Raycast(new Ray(pPoint, pCollider.transform.position - pPoint), out RaycastHit hit, myMaxDistance)
+            if (pCollider.Raycast(new Ray(pPoint, pCollider.transform.position - pPoint), out RaycastHit hit, lMaxDistance)
                 &&
                 hit.collider == pCollider)
             {
