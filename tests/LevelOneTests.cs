@@ -135,7 +135,7 @@ public class LevelOneTests : GameTest
     [Fact]
     public void Job09_DeathBeforeAnyCheckpoint_ShowsTheLoseScreenAndTakesTheSuperCoinBack()
     {
-        // Issue 4: the super coin's 10 come off the HUD, not 1.
+        // The super coin's 10 come off the HUD, not 1.
         Load("LevelOne");
         Do("touch 400 200", "frames 45", "untouch");
         Assert.Equal("10", TextOf("CoinsText"));
@@ -194,7 +194,7 @@ public class LevelOneTests : GameTest
     [Fact]
     public void Job13_WinCheckpointShowsTheWinScreen_ClosesTheVignette_LoadsLevelTwo_AndClearsTheSavedCheckpoint()
     {
-        // Issue 4: the win screen shows, and a finished level starts again at its start.
+        // The win screen shows, and a finished level starts again at its start.
         PlayLevelOneAs("bob");
         PutPlayer(154f);
         Do("touch 400 200", "frames 40", "untouch");
