@@ -25,7 +25,7 @@ public class CollectibleContainer : Singleton<CollectibleContainer>
     private void Start()
     {
         // Registered in Start so the event manager's own Awake has already run.
-        PersistentSingleton<EventManager>.Instance.AddListener(EventType.OnCheckpointReached, (OnNewCheckpointReached));
+        PersistentSingleton<EventManager>.Instance.AddListener(EventType.OnCheckpointReached, OnNewCheckpointReached);
         PersistentSingleton<EventManager>.Instance.AddListener(EventType.OnRespawn, OnCheckpointRespawn);
     }
 
